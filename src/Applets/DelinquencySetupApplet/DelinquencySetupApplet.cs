@@ -450,7 +450,7 @@ namespace Welririx.Billing
         public Result OnAddDelinquencySetup()
         {
             Result lobjResult = Result.Success;
-            IDelinquencySetup lobjDelinquencySetup = this.CompList.GetByID(this.m_DELINQUENCYSETUP) as IDelinquencySetup;
+            IDelinquencySetup lobjDelinquencySetup = this.CompList.GetByID(m_DELINQUENCYSETUP) as IDelinquencySetup;
             if (lobjDelinquencySetup != null)
             {
                 lobjResult += lobjDelinquencySetup.Clear();
@@ -458,7 +458,7 @@ namespace Welririx.Billing
                 {
                     //Removing in case it was inserted previously through scheme page
                     ClearStateValue("SelectedNodeInfo");
-                    if (m_SelectedNode.NodeType == DELINQUENCY_NODE_TYPE.Delinquency)
+                    if (m_SelectedNode.NodeType == DELINQUENCY_NODE_TYPE.DELTREEROOT)
                     {
                         this.SaveStateValue("CurrentPage", CURRENT_PAGE.DelinquencySetup);
                         lobjResult += OpenDelinquencyPopup("/ManageDelinquencySetup.aspx", 650, 582, LoadLocalString(m_DELINQUENCYSETUP), "ADDDELINQUENCYSETUP", NullDefault.StringDefault);
@@ -508,7 +508,7 @@ namespace Welririx.Billing
             }
 
             TreeSelectionState lobjTree =
-                   (TreeSelectionState)GetControlValue(this.m_Delinquency_Tree_Id);
+                   (TreeSelectionState)GetControlValue(m_Delinquency_Tree_Id);
 
             if (lobjTree != null)
             {
@@ -517,7 +517,7 @@ namespace Welririx.Billing
 
                 if (lobjResult.IsSuccess)
                 {
-                    if (lsContextMenuText.Equals(m_OpenSetupContextMenu))
+                    if (lsContextMenuText.Equals(m_OpenSetupContextMenu) || lsContextMenuText.Equals(m_OpenDelinquencyContextMenu))
                     {
                         //Handle Open event on Setup node
                         lobjResult += OnAddDelinquencySetup();
@@ -683,7 +683,7 @@ namespace Welririx.Billing
             Result lobjResult = Result.Success;
 
             TreeSelectionState lobjTree =
-                        (TreeSelectionState)GetControlValue(this.m_Delinquency_Tree_Id);
+                        (TreeSelectionState)GetControlValue(m_Delinquency_Tree_Id);
 
             if (lobjTree != null)
             {

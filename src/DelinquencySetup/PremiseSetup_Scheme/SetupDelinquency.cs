@@ -349,7 +349,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					l_Result += l_Milestone.ReversePayMilestoneFormula.Clear();
+					l_Result += l_Milestone.ResolveFormula.Clear();
 					l_Result += this.SwapView(l_sControlContainerId, PagePath + "\\SetupDelinquencyMS_ResolveValue.ascx");
 				}
 			}

@@ -331,6 +331,7 @@ namespace Welririx.Billing
                                 if (l_ActionName.Equals("UpdateDelinquencyMilestone"))
                                 {
                                     l_Res += OnSelectDuration();
+                                    l_Res += OnSelectCreditPoint();
                                     l_Res += OnSelectNextFormula();
                                     l_Res += OnSelectReversePaymentFormula();
                                     l_Res += OnSelectDecrementFormula();

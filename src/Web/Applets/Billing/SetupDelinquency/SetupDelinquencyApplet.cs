@@ -359,6 +359,32 @@ namespace Welririx.Billing
             return result;
         }
 
+        /// <summary>
+        /// Loads into the collection registered under p_ComplistId the actions of the given milestones (none for an empty list).
+        /// </summary>
+        private Result SetActionsInComplist<T>(string p_ComplistId, ArrayList p_MilestoneKeys) where T : class, IComponentCollection
+        {
+            Result result = Result.Success;
+
+            T colActions = this.CompList.GetByID(p_ComplistId) as T;
+            if (null != colActions)
+            {
+                result += colActions.Clear();
+                if (result.IsSuccess && p_MilestoneKeys.Count > 0)
+                {
+                    result += colActions.SetProperty("Milestone", p_MilestoneKeys);
+                    result += colActions.Load();
+                }
+            }
+            else
+            {
+                result += new Result(this, Errors.OBJECTISNULL, ResultSeverity.Info,
+                                    LoadLocalString("SetActionsInComplistUnabletoLoadComponentObj"));
+            }
+
+            return result;
+        }
+
         private Result ParseNode(string p_Node, ref DELINQUENCY_NODE p_NodeInfo)
         {
             Result result = Result.Success;
@@ -548,6 +574,7 @@ namespace Welririx.Billing
             Result result = Result.Success;
 
             result += OnSelectDuration();
+            result += OnSelectCreditPoint();
             result += OnSelectNextFormula();
             result += OnSelectReversePaymentFormula();
             result += OnSelectDecrementFormula();

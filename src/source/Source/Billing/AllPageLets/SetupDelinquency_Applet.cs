@@ -78,6 +78,7 @@ namespace Welririx.Billing
             MLDepositDemand,
             MLOneoffPenalty,
             MLCreditRating,
+            DELTREEROOT = Setup,
         }
 
         /// <summary> Status of a row in the Delinquency Setup Bill Type grid </summary>

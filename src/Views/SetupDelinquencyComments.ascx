@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="Welririx.Billing.SetupDelinquencyComments" %>
+<wx:HTMLComments id="HTMLComments" Binding="DelinquencySetup.Comments"/>

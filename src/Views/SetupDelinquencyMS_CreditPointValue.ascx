@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<wx:EditBox id="ebCreditRatingPoints" Binding="DelinquencyMilestone.CreditRatingPoints"/>

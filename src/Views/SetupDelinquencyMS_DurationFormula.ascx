@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<wx:EditBox id="ebDurationFormula" Binding="DelinquencyMilestone.DurationFormula.HandlerDisplayName" OnChange="OnFormulaModeTextChange" OnLookup="OnFormulaPopup"/>

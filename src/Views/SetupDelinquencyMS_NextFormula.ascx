@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<wx:EditBox id="ebNextMilestoneFormula" Binding="DelinquencyMilestone.NextMilestoneFormula.HandlerDisplayName" OnChange="OnFormulaModeTextChange" OnLookup="OnFormulaPopup"/>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<wx:EditBox id="ebNextMilestone" Binding="DelinquencyMilestone.NextMilestone.Code" OnChange="OnValueModeTextChange" OnLookup="OnDecrementMilestonePopupClick"/>
