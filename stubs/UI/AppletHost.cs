@@ -212,13 +212,36 @@ namespace Welririx.UI.Web.Hosting
             return Settle(Run(l_View.Applet, l_SourceId, l_View, () => Call(l_View.Applet, l_Handler, p_Args)));
         }
 
-        /// <summary>Completes the last pending lookup: its callback gets the values (usually one GridState, see Row).</summary>
+        /// <summary>Completes the last pending lookup: its callback gets the values (usually one GridState, see Row). The formula
+        /// code editor first stores what the user wrote (display name[, code]) as a handler of its event.</summary>
         public Result Pick(params object[] p_Values)
         {
             Begin();
             PendingLookup l_Lookup = m_Lookups.Last();
             m_Lookups.Remove(l_Lookup);
-            return Settle(Run(l_Lookup.Applet, l_Lookup.SourceId, null, () => l_Lookup.Callback(p_Values)));
+            Result l_Res = l_Lookup.Moniker == "Welririx.EventMaintenance.CodeEventApplet" && p_Values.Length > 0 ? SaveFormula(l_Lookup.Arguments, p_Values) : Result.Success;
+            return Settle(l_Res + Run(l_Lookup.Applet, l_Lookup.SourceId, null, () => l_Lookup.Callback(p_Values)));
+        }
+
+        /// <summary>The code editor's save: arguments (owner moniker, event, "component") add a handler; (.., "", handler key) update it.</summary>
+        private Result SaveFormula(object[] p_Args, object[] p_Values)
+        {
+            WelririxEventHandler l_Handler = new WelririxEventHandler { CurrentUser = User };
+            bool l_Edit = p_Args.Length > 4;
+            if (l_Edit)
+            {
+                l_Handler.HandlerKey = Converter.CastToInt(p_Args[4]);
+                l_Handler.Load();
+            }
+            else
+            {
+                l_Handler.ProductFamilyName = Moniker.GetFamilyName((string)p_Args[0]);
+                l_Handler.BusinessObjectName = Moniker.GetCompName((string)p_Args[0]);
+                l_Handler.EventName = (string)p_Args[1];
+            }
+            l_Handler.HandlerDisplayName = Converter.CastToString(p_Values[0]);
+            if (p_Values.Length > 1) l_Handler.Code = Converter.CastToString(p_Values[1]);
+            return l_Edit ? l_Handler.Update() : l_Handler.Add();
         }
 
         /// <summary>A GridState with one selected row of the given cells: name, value, name, value, ...</summary>
