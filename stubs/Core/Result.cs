@@ -18,8 +18,6 @@ namespace Welririx.Core
         /// <summary>Code of the "no data found" outcome.</summary>
         public const long NoDataFoundCode = -1;
 
-        private readonly object m_Sender;
-
         public Result(object p_Sender, long p_Code, ResultSeverity p_Severity, string p_Description)
             : this(p_Sender, p_Code, p_Severity, p_Description, null)
         {
@@ -27,7 +25,6 @@ namespace Welririx.Core
 
         public Result(object p_Sender, long p_Code, ResultSeverity p_Severity, string p_Description, Exception p_Exception)
         {
-            m_Sender = p_Sender;
             Code = p_Code;
             Severity = p_Severity;
             Description = p_Description;
@@ -50,7 +47,6 @@ namespace Welririx.Core
         public ResultSeverity Severity { get; private set; }
         public string Description { get; private set; }
         public Exception Exception { get; private set; }
-        public object Sender { get { return m_Sender; } }
 
         public bool IsSuccess { get { return Severity < ResultSeverity.Warning; } }
         public bool HasFailed { get { return !IsSuccess; } }

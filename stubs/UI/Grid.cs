@@ -14,7 +14,6 @@ namespace Welririx.UI.Web.Controls
     {
         /// <summary>Property path of a DataSource item shown in the column.</summary>
         public string DataField { get; set; }
-        public string Header { get; set; }
         public bool HideAlways { get; set; }
         internal Grid Grid { get; set; }
 
