@@ -155,7 +155,7 @@ namespace DelinquencySetup.Tests
             Assert.Equal("EntryGroupFormula", Stored("EventHandler", "HandlerDisplayName", "Late fee")["EventName"]);
 
             Host.Post("CalcGrid", 0);
-            Assert.True(Host.Fire("button3", "OnClick", l_Row.Cells["intName"].Value).IsSuccess);
+            Assert.True(Host.Fire("button3", "OnClick").IsSuccess);
             Assert.True(Host.Pick("Late fee over 200", "return Balance > 200;").IsSuccess);
             Assert.Equal("Late fee over 200", Assert.Single(PopupRows()).Cells["dispName"].Value);
             Assert.Equal("return Balance > 200;", Assert.Single(Database.Current.Table("EventHandler").Records)["Code"]);
@@ -163,6 +163,16 @@ namespace DelinquencySetup.Tests
             Host.Post("CalcGrid", 0);
             Assert.True(Host.Fire("CalcGrid", "OnDelete").IsSuccess);
             Assert.Empty(Database.Current.Table("EventHandler").Records);
+        }
+
+        [Fact]
+        public void Another_module_opening_the_popup_with_owner_and_event_sees_that_events_formulas()
+        {
+            AddFormula("DelinquencySetup", "EntryGroupFormula", "Late fee");
+            AddFormula("DelinquencyGroup", "EntrySchemeFormula", "Scheme entry");
+            Assert.True(Host.Open("Welririx.Billing.SetupDelinquencyFormulaPopupApplet", "Welririx.Billing.DelinquencySetup", "EntryGroupFormula").IsSuccess);
+            Assert.Equal("SetupDelinquencyFormulaPopup.aspx", Host.Top.Name);
+            Assert.Equal("Late fee", Assert.Single(PopupRows()).Cells["dispName"].Value);
         }
 
         [Fact]
@@ -177,7 +187,10 @@ namespace DelinquencySetup.Tests
 
             Assert.True(m_Session.Menu(Session.Root, "Create Delinquency Setup").IsSuccess);
             PickFormula("ebEntryGroupFormula", "DelinquencySetup", "EntryGroupFormula", "Late fee");
+            AddFormula("DelinquencySetup", "EntryGroupFormula", "Old fee");
             Assert.True(Host.Fire("ebEntryGroupFormula", "OnLookup").IsSuccess);
+            Host.Post("CalcGrid", PopupRows().ToList().FindIndex(r => "Old fee".Equals(r.Cells["dispName"].Value)));
+            Assert.True(Host.Fire("CalcGrid", "OnDelete").IsSuccess);
             l_Result = Host.Fire("button1", "OnClick");
             Assert.False(l_Result.IsSuccess);
             Assert.Equal("No formula was selected.", l_Result.Description);

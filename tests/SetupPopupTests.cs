@@ -190,8 +190,8 @@ namespace DelinquencySetup.Tests
             m_Session.Save(Save, "ebSetupName", "North");
 
             Assert.True(Host.Top.IsPopup);
-            // As written, CheckFailure aims the text at "ebBillType", a box the setup popup does not have.
-            Assert.Contains(Host.Commands.OfType<CmdSetValidationMsg>(), c => c.ControlId == "ebBillType" && c.Message == "The bill type is exempt from delinquency.");
+            WebControlBase l_Box = Host.Top.Controls.Single(c => c.ID == "ebBillType");
+            Assert.Contains(Host.Commands.OfType<CmdSetValidationMsg>(), c => c.ControlId == l_Box.Key && c.Message == "The bill type is exempt from delinquency.");
             Assert.Null(Setup("North"));
             Assert.Empty(Database.Current.Table("DelinquencySetupBillType").Records);
         }

@@ -110,9 +110,9 @@ namespace Welririx.Billing {
             string owner = (string)GetStateValue("owner");
             string evtName = (string)GetStateValue("event");
             int selectedIdent = (int)GetStateValue("selIdent");
-            int nAddAccess = (int)GetStateValue("AddAccess");
-            int nUpdAccess = (int)GetStateValue("UpdAccess");
-            int nDelAccess = (int)GetStateValue("DelAccess");
+            int nAddAccess = Converter.CastToInt(GetStateValue("AddAccess"));
+            int nUpdAccess = Converter.CastToInt(GetStateValue("UpdAccess"));
+            int nDelAccess = Converter.CastToInt(GetStateValue("DelAccess"));
 
             SetupDelinquencyFormulaPopup page = Page as SetupDelinquencyFormulaPopup;
 

@@ -3,6 +3,7 @@
 <wx:EditBox id="ebSetupName" Binding="DelinquencySetup.DelinquencySetupName"/>
 <wx:EditBox id="ebEntryGroupFormula" Binding="DelinquencySetup.EntryGroupFormula.HandlerDisplayName" OnLookup="OnFormulaPopup"/>
 <wx:EditBox id="ebHiddenFormulaKey" Binding="DelinquencySetup.EntryGroupFormula.HandlerKey"/>
+<wx:EditBox id="ebBillType"/>
 <wx:TabControl id="tbDelinquency">
   <wx:TabPage id="tpBillTypes" Text="Bill Types" OnClick="OnClickBillTypeTabPage"/>
   <wx:TabPage id="tpComments" Text="Comments" OnClick="OnClickCommentsTabPage"/>

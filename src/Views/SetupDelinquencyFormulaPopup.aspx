@@ -6,5 +6,5 @@
 <wx:NavigationBar id="PageNavBar">
   <wx:Button id="button1" Text="Select" OnClick="OnNavSelect"/>
   <wx:Button id="button2" Text="New" OnClick="OnAddFormula"/>
-  <wx:Button id="button3" Text="Edit" OnClick="OnEditFormula"/>
+  <wx:Button id="button3" Text="Edit" OnClick="OnEditFormula" ArgumentGrid="CalcGrid"/>
 </wx:NavigationBar>

@@ -96,7 +96,8 @@ namespace Welririx.UI.Web.Hosting
     /// Open(moniker, args...) starts an applet with the InitView overload taking args (a popup applet other modules call).
     /// A grid event OnCreate / OnEdit / OnDelete posts the row being edited (Post(gridId, rowIndex) selects a row into it,
     /// Post(columnId, value) sets its cells) as AddedRows / UpdatedRows / DeletedKeys. A tab page's OnClick passes the page
-    /// id with the tab control as SourceID; OnContextMenu on a tree passes the ServerRuleParameter of the menu item named.
+    /// id with the tab control as SourceID; OnContextMenu on a tree passes the ServerRuleParameter of the menu item named; a button's
+    /// click passes the selected key of its ArgumentGrid.
     /// </summary>
     public class AppletHost
     {
@@ -207,6 +208,8 @@ namespace Welririx.UI.Web.Hosting
                 }
             }
             if (l_Control is Grid) ((Grid)l_Control).State.Post(p_ClientEvent);
+            Button l_Button = l_Control as Button;
+            if (l_Button != null && l_Button.ArgumentGrid != null) p_Args = new object[] { ((Grid)OnTop(l_Button.ArgumentGrid)).State.SelectedKey };
             if (l_Handler == null) throw new InvalidOperationException(p_Id + " has no " + p_ClientEvent + " handler");
             foreach (WebControlBase l_Bound in l_View.Controls.Where(c => c.Binding != null && c.Enabled)) Binder.Post(l_Bound, true);
             return Settle(Run(l_View.Applet, l_SourceId, l_View, () => Call(l_View.Applet, l_Handler, p_Args)));

@@ -107,6 +107,8 @@ namespace Welririx.UI.Web.Controls
     /// <summary>Button (OnClick).</summary>
     public class Button : WebControlBase
     {
+        /// <summary>Id of a grid: a click passes the key of its selected row to the handler.</summary>
+        public string ArgumentGrid { get; set; }
     }
 
     /// <summary>Layout of search fields; its fields are known as "SearchEdit_" + id.</summary>

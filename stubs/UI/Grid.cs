@@ -228,7 +228,7 @@ namespace Welririx.UI.Web.Controls
             {
                 DeletedKeys.Add(KeyOf(l_Row) ?? SelectedKey);
                 Rows.Remove(l_Old);
-                EditorRecord = new GridRow();
+                Select(-1);
             }
         }
 
