@@ -157,14 +157,12 @@ namespace DelinquencySetup.Tests
         private Record CreateEditDelete(Kind p_Kind, object p_Code1, string p_Shown1, object p_Code2, string p_Shown2, params object[] p_Cells)
         {
             Open(p_Kind);
-            PerformDMSActionType l_Entry = p_Kind == Alerts ? PerformDMSActionType.Day : PerformDMSActionType.Entry;
-            PerformDMSActionType l_Exit = p_Kind == Alerts ? PerformDMSActionType.Day : PerformDMSActionType.Exit;
 
             Assert.True(Fire(p_Kind, "OnCreate", -1, p_Cells.Concat(new[] { p_Kind.CodeColumn, p_Code1, "gdPerformOn", "Entry", p_Kind.OrderColumn, 1 }).ToArray()).IsSuccess);
-            Record l_Created = AssertShown(p_Kind, p_Shown1, l_Entry, 1);
+            Record l_Created = AssertShown(p_Kind, p_Shown1, PerformDMSActionType.Entry, 1);
 
             Assert.True(Fire(p_Kind, "OnEdit", 0, p_Cells.Concat(new[] { p_Kind.CodeColumn, p_Code2, "gdPerformOn", "Exit", p_Kind.OrderColumn, 2 }).ToArray()).IsSuccess);
-            Record l_Edited = AssertShown(p_Kind, p_Shown2, l_Exit, 2);
+            Record l_Edited = AssertShown(p_Kind, p_Shown2, PerformDMSActionType.Exit, 2);
             Assert.Equal(l_Created.Key, l_Edited.Key);
 
             Assert.True(Fire(p_Kind, "OnDelete", 0).IsSuccess);
@@ -226,20 +224,18 @@ namespace DelinquencySetup.Tests
         }
 
         [Fact]
-        public void An_alert_is_created_edited_and_deleted_on_the_milestone_performed_each_day()
+        public void An_alert_is_created_edited_and_deleted_on_the_milestone_with_its_four_resolutions()
         {
             Insert("AlertDefinition", "Code", "COLL");
             Insert("AlertDefinition", "Code", "SHUTOFF");
-            int l_Resolution = Insert("DelinquencyResolution", "Code", "PAID");
+            string[] l_Codes = { "UP", "DOWN", "LOW", "PAID" };
+            int[] l_Resolutions = l_Codes.Select(c => Insert("DelinquencyResolution", "Code", c)).ToArray();
             int l_Reason = Insert("AlertReason", "Code", "ARREARS");
 
-            Record l_Row = CreateEditDelete(Alerts, "COLL", "COLL", "SHUTOFF", "SHUTOFF",
-                "gcIncrement", "PAID", "gcAlertReason", "ARREARS", "gcApplyToAccount", "Y");
+            Record l_Row = CreateEditDelete(Alerts, "COLL", "COLL", "SHUTOFF", "SHUTOFF", "gcIncrement", "UP", "gcDecrement", "DOWN",
+                "gcBelow", "LOW", "gcFullPayment", "PAID", "gcAlertReason", "ARREARS", "gcApplyToAccount", "Y");
 
-            foreach (string l_Column in new[] { "IncrementResolution", "DecrementResolution", "BelowResolution", "PaidOffResolution" })
-            {
-                Assert.Equal(l_Resolution, KeyOf(l_Row[l_Column]));
-            }
+            Assert.Equal(l_Resolutions, new[] { "IncrementResolution", "DecrementResolution", "BelowResolution", "PaidOffResolution" }.Select(c => KeyOf(l_Row[c])));
             Assert.Equal(l_Reason, KeyOf(l_Row["Reason"]));
             Assert.True(Converter.CastToBool(l_Row["ApplyToAccount"]));
             Assert.False(Converter.CastToBool(l_Row["ApplyToContact"]));
@@ -328,6 +324,25 @@ namespace DelinquencySetup.Tests
             AssertRefused(ServiceRequests, Fire(ServiceRequests, "OnEdit", 0, "gdPerformOn", "NullDef"), "INVALIDPerformOn", 1);
             Assert.Equal(PerformDMSActionType.Entry, Saved(ServiceRequests)[0]["PerformOn"]);
             Assert.Equal("Entry", Cell(ServiceRequests, 0, "gdPerformOn"));
+        }
+
+        [Fact]
+        public void A_service_request_or_credit_rating_edit_of_a_row_deleted_meanwhile_reports_the_failed_save()
+        {
+            Insert("ServiceRequestType", "RequestType", "DISCONNECT");
+            Insert("CreditRatingPointsCode", "Code", "MINOR");
+            foreach (object[] l_Case in new[] { new object[] { ServiceRequests, "DISCONNECT" }, new object[] { CreditRatings, "MINOR" } })
+            {
+                Kind l_Kind = (Kind)l_Case[0];
+                Open(l_Kind);
+                Assert.True(Fire(l_Kind, "OnCreate", -1, l_Kind.CodeColumn, l_Case[1], "gdPerformOn", "Entry").IsSuccess);
+                Database.Current.Table(l_Kind.Table).Delete(Saved(l_Kind)[0].Key);
+
+                Result l_Result = Fire(l_Kind, "OnEdit", 0, "gdPerformOn", "Exit");
+
+                Assert.StartsWith("Cannot update", l_Result.Description);
+                Assert.Empty(Saved(l_Kind));
+            }
         }
 
         [Fact]

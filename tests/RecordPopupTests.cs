@@ -317,9 +317,26 @@ namespace DelinquencySetup.Tests
         }
 
         [Fact]
-        public void The_schemes_popup_fills_its_search_boxes_and_searches_with_the_filters_its_code_adds()
+        public void A_search_of_the_milestone_lookup_keeps_to_its_scheme()
         {
-            m_Session.CreateMilestoneTree();
+            string l_G1 = m_Session.CreateGroup(m_Session.CreateSetup("North"), "G1");
+            m_Session.CreateMilestone(m_Session.CreateScheme(l_G1, "S1"), "M1", 1);
+            m_Session.CreateMilestone(m_Session.CreateScheme(l_G1, "S2"), "M9", 1);
+            AppletHost l_Host = new AppletHost();
+            Assert.True(l_Host.Open("Welririx.Billing.SetupDelinquencyDecrementMilestoneApplet", Find("DelinquencyScheme", "S1").Key.ToString()).IsSuccess);
+
+            l_Host.Post("SearchEdit_ebCode", "M9");
+
+            Assert.True(l_Host.Fire("btnSearch", "OnClick").IsNoDataFound);
+            Assert.Empty(((GridState)l_Host.Value("grdDecrementMilestone")).Rows);
+        }
+
+        [Fact]
+        public void The_schemes_popup_fills_its_search_boxes_and_lists_the_milestones_of_the_scheme_they_name()
+        {
+            string l_G1 = m_Session.CreateGroup(m_Session.CreateSetup("North"), "G1");
+            m_Session.CreateMilestone(m_Session.CreateScheme(l_G1, "S1"), "M1", 1);
+            m_Session.CreateMilestone(m_Session.CreateScheme(l_G1, "S2"), "M9", 1);
             AppletHost l_Host = new AppletHost();
 
             Result l_Result = l_Host.Open("Welririx.Billing.SetupDelinquencySchemesPopupApplet", "North", "G1", "S1");
@@ -327,9 +344,8 @@ namespace DelinquencySetup.Tests
             Assert.True(l_Result.IsSuccess);
             Assert.Equal("SetupDelinquencySchemesPopup.ascx", l_Host.Top.Name);
             Assert.Equal(new object[] { "North", "G1", "S1" }, new[] { "Setup", "Group", "Scheme" }.Select(b => l_Host.Value("SearchEdit_ebDelinquency" + b)));
-            // As written (WIRING decision 28) the search asks for scheme key 1, "not defined": S1 and its milestone are not found.
-            Assert.True(l_Result.IsNoDataFound);
-            Assert.Empty(((GridState)l_Host.Value("gdDelinquencySchemes")).Rows);
+            GridState.GridRow l_Row = Assert.Single(((GridState)l_Host.Value("gdDelinquencySchemes")).Rows);
+            Assert.Equal(Find("DelinquencyScheme", "S1").Key.ToString(), l_Row.Cells["gcDelinquencySchemeKey"].Value);
         }
     }
 }

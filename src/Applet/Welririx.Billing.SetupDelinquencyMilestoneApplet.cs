@@ -54,8 +54,8 @@ namespace Welririx.Billing{
 			
 			if (objwheres == null){
 				objwheres = new DBOperativeCollection();	
-	            objwheres.Add(new IDOperativeByCommonID("Billing", "DelinquencyMilestone.Scheme", ComparisonOperator.Equal, strSchemeKey));
 	        }
+	        objwheres.Add(new IDOperativeByCommonID("Billing", "DelinquencyMilestone.Scheme", ComparisonOperator.Equal, strSchemeKey));
             
 			if (objwheres != null){
 				r = base.PerformSearch(objwheres, substitute);

@@ -5,6 +5,7 @@
   <wx:GridColumn id="gcAlertDefineKey" DataField="Alert.Code"/>
   <wx:GridColumn id="gcIncrement" DataField="IncrementResolution.Code"/>
   <wx:GridColumn id="gcDecrement" DataField="DecrementResolution.Code"/>
+  <wx:GridColumn id="gcBelow" DataField="BelowResolution.Code"/>
   <wx:GridColumn id="gcFullPayment" DataField="PaidOffResolution.Code"/>
   <wx:GridColumn id="gcAdvancement"/>
   <wx:GridColumn id="gcAlertReason" DataField="Reason.Code"/>

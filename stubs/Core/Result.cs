@@ -52,14 +52,15 @@ namespace Welririx.Core
         public bool HasFailed { get { return !IsSuccess; } }
         public bool IsNoDataFound { get { return IsSuccess && Code == NoDataFoundCode; } }
 
-        /// <summary>Combines two results: the more severe one wins; a failure keeps its code and description.</summary>
+        /// <summary>Combines two results: the more severe one wins, a plain success gives way to another result of its severity;
+        /// a failure keeps its code and description.</summary>
         public static Result operator +(Result p_Left, Result p_Right)
         {
             if (p_Left == null) return p_Right;
             if (p_Right == null) return p_Left;
             if (p_Right.Severity > p_Left.Severity) return p_Right;
             if (p_Left.Severity > p_Right.Severity) return p_Left;
-            if (p_Left.IsSuccess && p_Right.Code == NoDataFoundCode) return p_Right;
+            if (p_Left.IsSuccess && (p_Left.Code == 0 || p_Right.Code == NoDataFoundCode)) return p_Right;
             return p_Left;
         }
 

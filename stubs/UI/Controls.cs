@@ -58,6 +58,8 @@ namespace Welririx.UI.Web.Controls
     /// <summary>Text box.</summary>
     public class EditBox : TextValueControl
     {
+        /// <summary>The CommonID a search field asks for.</summary>
+        public string DataField { get; set; }
     }
 
     /// <summary>Drop-down list; its value is the text of the chosen item.</summary>

@@ -10,7 +10,8 @@ namespace Welririx.Search
     /// <summary>
     /// A search popup: its view's first grid has columns whose DataField (or id) is a CommonID ("DelinquencyMilestone.Code");
     /// the rows are the records of the first column's table that match the criteria. Selecting a row (the grid's OnSelect)
-    /// closes the popup and hands the grid's GridState to the caller.
+    /// closes the popup and hands the grid's GridState to the caller. A search asks for the text of each filled search field
+    /// (an EditBox with a DataField) in the column that field names.
     /// </summary>
     public abstract class SearchApplet : VisualApplet
     {
@@ -30,10 +31,28 @@ namespace Welririx.Search
             return l_Res;
         }
 
-        /// <summary>The first search: no criteria.</summary>
+        /// <summary>The first search: the search fields as they were filled.</summary>
         protected internal override Result InitialLoad()
         {
-            return m_SearchOnOpen ? PerformSearch(null, false) : Result.Success;
+            return m_SearchOnOpen ? PerformSearch(Criteria(), false) : Result.Success;
+        }
+
+        /// <summary>The search button.</summary>
+        public Result OnSearch()
+        {
+            return PerformSearch(Criteria(), false);
+        }
+
+        /// <summary>A condition for each filled search field; null when none is filled.</summary>
+        private DBOperativeCollection Criteria()
+        {
+            DBOperativeCollection l_Where = null;
+            foreach (EditBox l_Box in Host.TopViewOf(this).Controls.OfType<EditBox>().Where(b => b.DataField != null && !string.IsNullOrEmpty(b.Text)))
+            {
+                l_Where = l_Where ?? new DBOperativeCollection();
+                l_Where.Add(new IDOperativeByCommonID("", l_Box.DataField, ComparisonOperator.Equal, l_Box.Text));
+            }
+            return l_Where;
         }
 
         /// <summary>Empties the search fields and the result grid.</summary>

@@ -318,7 +318,7 @@ namespace Welririx.Billing
                     l_Result += l_objDelinquencyGroup.Update();
                 }
 
-                if (l_Result != Result.Success)
+                if (l_Result.Code == Common.Errors.DUPLICATEKEY)
                 {
                     string m_strMessage = NullDefault.StringDefault;
                     l_Result += LoadLocalString(ref m_strMessage, "DUPLICATEGroupCode");
@@ -358,7 +358,7 @@ namespace Welririx.Billing
                     l_Result += l_objDelinquencyScheme.Update();
                 }
 
-                if (l_Result != Result.Success)
+                if (l_Result.Code == Common.Errors.DUPLICATEKEY)
                 {
                     string m_strMessage = NullDefault.StringDefault;
                     l_Result += LoadLocalString(ref m_strMessage, "DUPLICATESchemeCode");
@@ -402,7 +402,7 @@ namespace Welririx.Billing
                 l_Result += l_objDelinquencyMilestone.Update();
             }
 
-            if (l_Result != Result.Success)
+            if (l_Result.Code == Common.Errors.DUPLICATEKEY)
             {
                 string m_strMessage = NullDefault.StringDefault;
                 l_Result += LoadLocalString(ref m_strMessage, "DUPLICATEMilestoneCode");

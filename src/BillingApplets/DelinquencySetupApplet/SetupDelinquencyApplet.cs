@@ -186,7 +186,7 @@ namespace Welririx.Billing
                                         {
                                             Result tempRslt = Result.Success;
                                             tempRslt += gridState.Refresh(true);
-                                            if (!tempRslt.IsSuccess)
+                                            if (tempRslt.IsSuccess)
                                             {
                                                 tempRslt = CheckFailure(rslt.Code, rslt.Description);
                                             }
@@ -373,7 +373,7 @@ namespace Welririx.Billing
                                         {
                                             Result tempRslt = Result.Success;
                                             tempRslt += gridState.Refresh(true);
-                                            if (!tempRslt.IsSuccess)
+                                            if (tempRslt.IsSuccess)
                                             {
                                                 tempRslt = CheckFailure(rslt.Code, rslt.Description);
                                             }
@@ -487,16 +487,15 @@ namespace Welririx.Billing
                         if (rslt.IsSuccess)
                         {
                             comp.IncrementResolution.Code = GetStringCellValue(gridRows[0].Cells["gcIncrement"].Value);
-                            comp.DecrementResolution.Code = GetStringCellValue(gridRows[0].Cells["gcIncrement"].Value);
-                            comp.BelowResolution.Code = GetStringCellValue(gridRows[0].Cells["gcIncrement"].Value);
-                            comp.PaidOffResolution.Code = GetStringCellValue(gridRows[0].Cells["gcIncrement"].Value);
+                            comp.DecrementResolution.Code = GetStringCellValue(gridRows[0].Cells["gcDecrement"].Value);
+                            comp.BelowResolution.Code = GetStringCellValue(gridRows[0].Cells["gcBelow"].Value);
+                            comp.PaidOffResolution.Code = GetStringCellValue(gridRows[0].Cells["gcFullPayment"].Value);
                             comp.ApplyToAccount = GetBooleanCellValue(gridRows[0].Cells["gcApplyToAccount"].Value);
                             comp.ApplyToContact = GetBooleanCellValue(gridRows[0].Cells["gcApplyToContact"].Value);
                             comp.DisplayOrder = GetIntCellValue(gridRows[0].Cells["gcDisplayorder"].Value);
                             PerformDMSActionType activePerform = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
 
                             comp.PerformOn = activePerform;
-                            comp.PerformOn = PerformDMSActionType.Day;
                             comp.Reason.Code = GetStringCellValue(gridRows[0].Cells["gcAlertReason"].Value);
                             if (GetStringCellValue(gridRows[0].Cells["gcAlertConditionFormula"].Value).Equals(NullDefault.StringDefault))
                             {

@@ -436,7 +436,7 @@ namespace Welririx.Billing
             IDelinquencyMSNotice l_Notice = (IDelinquencyMSNotice)this.CompList.GetByID(m_DelinquencyMSNoticeComp);
 
             GridState l_Grid = (GridState)GetControlValueContaining("grdMSNotice");
-            if (l_Grid != null && l_Grid.SelectedKey != null)
+            if (l_Notice != null && l_Grid != null && l_Grid.SelectedKey != null)
             {
                 l_Notice.MilestoneNoticeKey = Converter.CastToInt(l_Grid.SelectedKey);
                 l_Result += l_Notice.LoadByKey();

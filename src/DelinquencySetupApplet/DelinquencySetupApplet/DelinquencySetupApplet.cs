@@ -523,6 +523,10 @@ namespace Welririx.Billing
 					{
 						res += new Result(this, 2, ResultSeverity.Error , LoadLocalString("LoadMSNoticeByGridRowUnabletoLoadObj"));
 					}
+					else
+					{
+						res += oCorrProcessSet.Delete();
+					}
 				}
 			}
 

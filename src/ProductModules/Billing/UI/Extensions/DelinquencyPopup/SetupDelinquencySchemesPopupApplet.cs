@@ -102,7 +102,7 @@ namespace Welririx.Billing
 
             p_dbWhere.Add(new IDOperativeByCommonID(m_BILLINGProductFamily,
               "DelinquencyMilestone.Scheme.SchemeKey",
-              ComparisonOperator.Equal, 1));
+              ComparisonOperator.NotEq, 1));
 
             result += base.PerformSearch(p_dbWhere, false);
 
