@@ -9,7 +9,7 @@ using Xunit;
 
 namespace DelinquencySetup.Tests
 {
-    /// <summary>Jobs 13-20: the action grids of a milestone (create, edit, delete, refusals, lookups of other modules).</summary>
+    /// <summary>The action grids of a milestone (create, edit, delete, refusals, lookups of other modules).</summary>
     public class ActionGridTests
     {
         /// <summary>One kind of milestone action: its node, grid, table and the columns the applet reads.</summary>
@@ -180,7 +180,7 @@ namespace DelinquencySetup.Tests
             Assert.Equal(p_SavedRows, State(p_Kind).Rows.Count);
         }
 
-        #region Jobs 13-20: create, edit and delete a row of each grid
+        #region Create, edit and delete a row of each grid
 
         [Fact]
         public void A_log_is_created_edited_and_deleted_on_the_milestone()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DelinquencySetup.Tests
 {
-    /// <summary>Jobs 2 and 3: browse the delinquency tree (OnExpandNode) and view its records (OnClickNode).</summary>
+    /// <summary>Browse the delinquency tree (OnExpandNode) and view its records (OnClickNode).</summary>
     public class BrowseTreeTests
     {
         private static readonly string[] s_ActionKinds = { "Service Requests", "One-Off Charges", "Alerts", "Notices", "Logs", "One-Off Penalty", "Credit Rating" };
@@ -181,7 +181,7 @@ namespace DelinquencySetup.Tests
             Assert.Equal("SetupDelinquencyMS_CreditPointValue.ascx", ViewIn("uccCreditPoint"));
             Assert.Equal("SetupDelinquencyMS_ResolutionCodeValue.ascx", ViewIn("uccResolutionCode"));
 
-            // DisableMilestoneViewControls disables the controls posted with the click (WIRING 23, LEAVE): those of a milestone view
+            // DisableMilestoneViewControls disables the controls posted with the click: those of a milestone view
             Assert.True(m_Session.Click(Milestone(l_Schemes[1], "M3(1)")).IsSuccess);
             Assert.Equal("M3", m_Session.Host.Value("ebMilestoneCode"));
             Assert.False(m_Session.Host.Find("ebMilestoneCode").Enabled);
@@ -227,7 +227,7 @@ namespace DelinquencySetup.Tests
             Assert.False(l_Grid.CanAdd || l_Grid.CanEdit || l_Grid.CanDelete);
             Assert.False(l_Grid.Columns[1].HideAlways);
 
-            // a scheme without milestones: SetActionsInComplist empties the collection (WIRING 21)
+            // a scheme without milestones: SetActionsInComplist empties the collection
             l_Grid = ClickGrid(m_Session.Child(m_Session.Child(l_Empty, "Delinquency Actions"), "Logs"), "grdMSLogs");
             Assert.Empty(l_Grid.State.Rows);
         }

@@ -8,7 +8,7 @@ using Record = Welririx.Core.Data.Record;
 
 namespace DelinquencySetup.Tests
 {
-    /// <summary>Jobs 10-12: the formula popup, formula picks for formula fields and for action grid rows.</summary>
+    /// <summary>The formula popup, formula picks for formula fields and for action grid rows.</summary>
     public class FormulaPopupTests
     {
         private readonly Session m_Session = new Session();

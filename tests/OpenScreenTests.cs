@@ -10,7 +10,7 @@ using Xunit;
 
 namespace DelinquencySetup.Tests
 {
-    /// <summary>Job 1: open the Delinquency screen.</summary>
+    /// <summary>Open the Delinquency screen.</summary>
     public class OpenScreenTests
     {
         public OpenScreenTests()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DelinquencySetup.Tests
 {
-    /// <summary>Jobs 7-9, 21, 22: groups, schemes and milestones through their popups; the milestone and schemes lookups.</summary>
+    /// <summary>Groups, schemes and milestones through their popups; the milestone and schemes lookups.</summary>
     public class RecordPopupTests
     {
         private const string SaveGroup = "btnDelinquencyGroupTypeSave";

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace DelinquencySetup.Tests
 {
-    /// <summary>Jobs 4-6: create and open a delinquency setup, its bill types and its comments.</summary>
+    /// <summary>Create and open a delinquency setup, its bill types and its comments.</summary>
     public class SetupPopupTests
     {
         private const string Save = "btnDelinquencySetupTypeSave";
