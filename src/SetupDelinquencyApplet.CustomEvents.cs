@@ -431,7 +431,7 @@ namespace Welririx.Billing
         public Result OnCorrespondenceProcessSetupPopup()
         {
             Result l_Result = Result.Success;
-            Int32 l_CorrespondenceProcessStepKey = NullDefault.IntDefault;
+            Int32 l_CorrespondenceProcessSetupKey = NullDefault.IntDefault;
 
             IDelinquencyMSNotice l_Notice = (IDelinquencyMSNotice)this.CompList.GetByID(m_DelinquencyMSNoticeComp);
 
@@ -443,12 +443,12 @@ namespace Welririx.Billing
             }
 
             if (l_Notice != null)
-                l_CorrespondenceProcessStepKey = l_Notice.CorrespondenceProcessSetup.CorrespondenceProcessSetupKey;
+                l_CorrespondenceProcessSetupKey = l_Notice.CorrespondenceProcessSetup.CorrespondenceProcessSetupKey;
             else
                 l_Result += new Result(this, 6, ResultSeverity.Error, "CorrespondenceProcessSetup component is NULL in OnCorrespondenceProcessSetupZoom().", l_Result.Exception);
 
-            if (l_CorrespondenceProcessStepKey != NullDefault.IntDefault && l_CorrespondenceProcessStepKey > 1)
-                l_Result += CallChildApplet("Welririx.Core.Correspondence.CorrespondenceSetupLookupApplet", new EventDelegate(this.OnCorrespondenceProcessSetupPopupClose), true, l_CorrespondenceProcessStepKey, 0);
+            if (l_CorrespondenceProcessSetupKey != NullDefault.IntDefault && l_CorrespondenceProcessSetupKey > 1)
+                l_Result += CallChildApplet("Welririx.Core.Correspondence.CorrespondenceSetupLookupApplet", new EventDelegate(this.OnCorrespondenceProcessSetupPopupClose), true, l_CorrespondenceProcessSetupKey, 0);
             else
             {
                 l_Result = Result.Success;
@@ -616,9 +616,9 @@ namespace Welririx.Billing
 		private Result AddPredefinedNodes( string p_ParentnodeId,string p_NodeId, string p_NodeDisplayName)
 		{
 			Result l_Result = Result.Success;
-			TreeNodeWeb l_UILoadList = new TreeNodeWeb(p_NodeId, p_NodeDisplayName);
-			l_UILoadList.IconUrl = "none";
-			l_Result += this.Page.AddCommand(new  CmdAddTreeNode(m_Delinquency_Tree_Id, p_ParentnodeId ,l_UILoadList,true));
+			TreeNodeWeb l_TreeNode = new TreeNodeWeb(p_NodeId, p_NodeDisplayName);
+			l_TreeNode.IconUrl = "none";
+			l_Result += this.Page.AddCommand(new  CmdAddTreeNode(m_Delinquency_Tree_Id, p_ParentnodeId ,l_TreeNode,true));
 			if(l_Result.IsSuccess)
 			{
 				l_Result += this.Page.AddCommand(new  CmdNoMoreTreeNodes(m_Delinquency_Tree_Id,p_NodeId));
@@ -630,27 +630,27 @@ namespace Welririx.Billing
 															  string p_MenuFirstOption ,int p_iFirstAccessId , string p_MenuSecondOption, int p_iSecondAccessId, string iconUrl)
 		{
 			Result l_Result = Result.Success;
-			TreeNodeWeb l_UILoadList = new TreeNodeWeb(p_NodeInfo.NodeId, p_NodeInfo.NodeText);
-			l_UILoadList.IconUrl = iconUrl;
+			TreeNodeWeb l_TreeNode = new TreeNodeWeb(p_NodeInfo.NodeId, p_NodeInfo.NodeText);
+			l_TreeNode.IconUrl = iconUrl;
 			//if there is children, mark that child has children so that the POC icon can be displayed.
 			if( this.CheckforChildren( p_NodeInfo.NodeId ).IsSuccess == true )
 			{
-				l_UILoadList.MightHaveChildren = true;	
+				l_TreeNode.MightHaveChildren = true;	
 			}
 			else
 			{
-				l_UILoadList.MightHaveChildren = false;
+				l_TreeNode.MightHaveChildren = false;
 			}
-			l_Result +=this.Page.AddCommand(new  CmdAddTreeNode(m_Delinquency_Tree_Id, p_NodeInfo.ParentNodeId,l_UILoadList));
+			l_Result +=this.Page.AddCommand(new  CmdAddTreeNode(m_Delinquency_Tree_Id, p_NodeInfo.ParentNodeId,l_TreeNode));
 			if(l_Result.IsSuccess)
 			{
 				if(!p_MenuFirstOption.Equals(NullDefault.StringDefault))
 				{
-					AddContextMenu(p_MenuFirstOption ,l_UILoadList,p_iFirstAccessId);
+					AddContextMenu(p_MenuFirstOption ,l_TreeNode,p_iFirstAccessId);
 				}
 				if(!p_MenuSecondOption.Equals(NullDefault.StringDefault))
 				{
-					AddContextMenu(p_MenuSecondOption,l_UILoadList,p_iSecondAccessId);
+					AddContextMenu(p_MenuSecondOption,l_TreeNode,p_iSecondAccessId);
 				}
 			}
 			return l_Result;

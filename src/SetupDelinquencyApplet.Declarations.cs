@@ -205,10 +205,10 @@ namespace Welririx.Billing
                             }
                             else
                             {                                
-                                string strOneoffPenaltyConditonKey = GetStringCellValue(grdRows[0].Cells["gcHandlerKey"].Value);
-                                if (strOneoffPenaltyConditonKey != Welririx.Core.Business.NullDefault.StringDefault)
+                                string strOneoffPenaltyConditionKey = GetStringCellValue(grdRows[0].Cells["gcHandlerKey"].Value);
+                                if (strOneoffPenaltyConditionKey != Welririx.Core.Business.NullDefault.StringDefault)
                                 {
-                                    int intOneoffPenaltyConditionKey = Converter.CastToInt(strOneoffPenaltyConditonKey);
+                                    int intOneoffPenaltyConditionKey = Converter.CastToInt(strOneoffPenaltyConditionKey);
                                     objMSOneOffPenalty.ConditionFormula.HandlerKey = intOneoffPenaltyConditionKey;
                                 }
                             }
@@ -222,13 +222,13 @@ namespace Welririx.Billing
                         if (bValidOneoffCharge || p_PageMode == DELINQUENCY_PAGE_MODE.Delete)
                         {
                             // check the primary key value. if exists ... loaded the existing primarykey with the new values and perform update
-                            int iPenatly = NullDefault.IntDefault;
+                            int iPenalty = NullDefault.IntDefault;
 
-                            Result += objMSOneOffPenalty.GetDelinquencyMSOneoffPenaltiesCount( ref iPenatly );
+                            Result += objMSOneOffPenalty.GetDelinquencyMSOneoffPenaltiesCount( ref iPenalty );
 
                             if (Result.IsSuccess)
                             {
-                                if (iPenatly > 0)
+                                if (iPenalty > 0)
                                 {
                                     Result += DisplayMessage("PRIMARYKeyViolation");
                                     Result += grdOneoffPenalty.ClearData();
@@ -375,10 +375,10 @@ namespace Welririx.Billing
         /// Validates SetupName for a DelinquencySetup Node
         /// </summary>
         /// <param name="p_objDelinquencySetup">IDelinquencySetup Object</param>
-        /// <param name="p_bVaildSetupName">out bool Object</param>
+        /// <param name="p_bValidSetupName">out bool Object</param>
         /// <param name="p_CurrentAction">string Object</param>
         /// <returns><see cref="Welririx.Core.Result"/></returns>
-        private Result CheckSetupName(IDelinquencySetup p_objDelinquencySetup, ref bool p_bVaildSetupName, string p_CurrentAction)
+        private Result CheckSetupName(IDelinquencySetup p_objDelinquencySetup, ref bool p_bValidSetupName, string p_CurrentAction)
         {
             Result Result = Result.Success;
 
@@ -395,11 +395,11 @@ namespace Welririx.Billing
                     {
                         if (Result.IsNoDataFound == true)
                         {
-                            p_bVaildSetupName = true;
+                            p_bValidSetupName = true;
                         }
                         else
                         {
-                            p_bVaildSetupName = false;
+                            p_bValidSetupName = false;
                             Result += DisplayMessage("DuplicateSetupName");
                         }
                     }
@@ -407,15 +407,15 @@ namespace Welririx.Billing
                     {
                         if (Result.IsNoDataFound == true)
                         {
-                            p_bVaildSetupName = true;
+                            p_bValidSetupName = true;
                         }
                         else if (objDelinquencySetup.DelinquencySetupKey == p_objDelinquencySetup.DelinquencySetupKey)
                         {
-                            p_bVaildSetupName = true;
+                            p_bValidSetupName = true;
                         }
                         else
                         {
-                            p_bVaildSetupName = false;
+                            p_bValidSetupName = false;
                             Result += DisplayMessage("DuplicateSetupName");
                         }
                     }
@@ -442,7 +442,7 @@ namespace Welririx.Billing
             DataTable dtDelinquencySetupBillType = new DataTable();
 
             // Create Schema for DataTable
-            Result += CreateDelinquecySetupBillTypeDataTable(dtDelinquencySetupBillType);
+            Result += CreateDelinquencySetupBillTypeDataTable(dtDelinquencySetupBillType);
 
             // Fill GridDataTable With Existing Billtypes
             IDelinquencySetup objDelinquencySetup = CompList.GetByID(m_DELINQUENCYSETUP) as IDelinquencySetup;
@@ -451,7 +451,7 @@ namespace Welririx.Billing
             {
                 //Fill the Grid Datatable with rows
                 if (Result.IsSuccess)
-                    Result += LoadDelinquecySetupBillTypeDataTable(dtDelinquencySetupBillType, objDelinquencySetup);
+                    Result += LoadDelinquencySetupBillTypeDataTable(dtDelinquencySetupBillType, objDelinquencySetup);
 
                 if (Result.IsSuccess)
                 {
@@ -473,7 +473,7 @@ namespace Welririx.Billing
             }
             else
             {
-                Result += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error, "Failed to find Delinquency Setup object in LoadDelinquecySetupBillTypeDataTable().");
+                Result += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error, "Failed to find Delinquency Setup object in LoadDelinquencySetupBillTypeDataTable().");
             }
 
             return Result;
@@ -484,7 +484,7 @@ namespace Welririx.Billing
         /// </summary>
         /// <param name="p_dtDelinquencySetupBillType">Delinquency Setup Bil lType DataTable Object</param>
         /// <returns><see cref="Welririx.Core.Result"/></returns>
-        private Result CreateDelinquecySetupBillTypeDataTable(DataTable p_dtDelinquencySetupBillType)
+        private Result CreateDelinquencySetupBillTypeDataTable(DataTable p_dtDelinquencySetupBillType)
         {
             Result Result = Result.Success;
 
@@ -514,12 +514,12 @@ namespace Welririx.Billing
         /// <summary>
         /// Loads associated Bill Types for a Selected DelinquencySetup
         /// </summary>
-        /// <param name="p_dtDelinquecySetupBillTypes">DataTable Object p_dtDelinquecySetupBillType</param>
+        /// <param name="p_dtDelinquencySetupBillTypes">DataTable Object p_dtDelinquencySetupBillTypes</param>
         /// <param name="p_objDelinquencySetup">IDelinquencySetup Object</param>
         /// <returns><see cref="Welririx.Core.Result"/></returns>
         /// <remarks>Since the DelinquencySetup.BillTypes Property Doesn't provide Other Node 
         /// We have perform Customized Loading </remarks>
-        private Result LoadDelinquecySetupBillTypeDataTable(DataTable p_dtDelinquecySetupBillTypes, IDelinquencySetup p_objDelinquencySetup)
+        private Result LoadDelinquencySetupBillTypeDataTable(DataTable p_dtDelinquencySetupBillTypes, IDelinquencySetup p_objDelinquencySetup)
         {
             Result Result = Result.Success;
 
@@ -558,24 +558,24 @@ namespace Welririx.Billing
 
                             if (Result.IsSuccess)
                                 foreach (IBillType iBillType in objBillType)
-                                    Result += FillDelinquecySetupBillTypeDataTable(p_dtDelinquecySetupBillTypes, iBillType);
+                                    Result += FillDelinquencySetupBillTypeDataTable(p_dtDelinquencySetupBillTypes, iBillType);
                         }
                         else
                         {
-                            Result += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error, "Failed to create Bill Type Collection object in LoadDelinquecySetupBillTypeDataTable().");
+                            Result += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error, "Failed to create Bill Type Collection object in LoadDelinquencySetupBillTypeDataTable().");
                         }
                     }
                 }
                 else
                 {
-                    Result += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error, "Failed to create Bill Type Collction object in LoadDelinquecySetupBillTypeDataTable().");
+                    Result += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error, "Failed to create Bill Type Collction object in LoadDelinquencySetupBillTypeDataTable().");
                 }
             }
             else
             {
                 foreach (IDelinquencySetupBillType objDelinquencySetupBillType in p_objDelinquencySetup.DelinquencySetupBillTypes)
                 {
-                    Result += FillDelinquecySetupBillTypeDataTable(p_dtDelinquecySetupBillTypes, objDelinquencySetupBillType.BillType);
+                    Result += FillDelinquencySetupBillTypeDataTable(p_dtDelinquencySetupBillTypes, objDelinquencySetupBillType.BillType);
                 }
 
             }
@@ -585,16 +585,16 @@ namespace Welririx.Billing
         /// <summary>
         /// Fills DelinquencyBillType DataTable
         /// </summary>
-        /// <param name="p_dtDelinquecySetupBillTypes">Datatable Object</param>
+        /// <param name="p_dtDelinquencySetupBillTypes">Datatable Object</param>
         /// <param name="p_objBillType">IBillType Object</param>
         /// <returns><see cref="Welririx.Core.Result"/></returns>
-        private Result FillDelinquecySetupBillTypeDataTable(DataTable p_dtDelinquecySetupBillTypes, IBillType p_objBillType)
+        private Result FillDelinquencySetupBillTypeDataTable(DataTable p_dtDelinquencySetupBillTypes, IBillType p_objBillType)
         {
             Result Result = Result.Success;
 
             try
             {
-                p_dtDelinquecySetupBillTypes.Rows.Add(new object[] {p_objBillType.BillTypeKey, 	
+                p_dtDelinquencySetupBillTypes.Rows.Add(new object[] {p_objBillType.BillTypeKey, 	
                                                                                 p_objBillType.BillType,
                                                                                 p_objBillType.Description,
                                                                                 p_objBillType.BillingFamily,
@@ -602,7 +602,7 @@ namespace Welririx.Billing
             }
             catch (Exception be)
             {
-                Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, "Failed to add Bill Type row into Datatable in FillDelinquecySetupBillTypeDataTable()." + be.Message);
+                Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, "Failed to add Bill Type row into Datatable in FillDelinquencySetupBillTypeDataTable()." + be.Message);
             }
             return Result;
         }

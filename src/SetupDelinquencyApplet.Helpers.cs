@@ -225,7 +225,7 @@ namespace Welririx.Billing
             return result;
         }
 
-        private Result DisplayMilestoneGrid(string p_ComponentName, string p_Userp_ControlName)
+        private Result DisplayMilestoneGrid(string p_ComponentName, string p_UserControlName)
         {
             Result result = Result.Success;
 
@@ -253,7 +253,7 @@ namespace Welririx.Billing
                         }
                         if (result.IsSuccess)
                         {
-                            result += SwapView("uccTypes", PagePath + p_Userp_ControlName);
+                            result += SwapView("uccTypes", PagePath + p_UserControlName);
                         }
                         else
                         {
@@ -286,7 +286,7 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            IDelinquencyMilestoneCollection objColDelinquencyMs = (IDelinquencyMilestoneCollection)this.CompList.GetByID(m_DelinquencyMilstoneCollection);
+            IDelinquencyMilestoneCollection objColDelinquencyMs = (IDelinquencyMilestoneCollection)this.CompList.GetByID(m_DelinquencyMilestoneCollection);
 
             result += objColDelinquencyMs.LoadDelinquencyMilestoneByScheme(Convert.ToInt32(this.m_SelectedNode.ParentKey));
 

@@ -152,20 +152,20 @@ namespace Welririx.Billing
         public Result OnDecrementMilestonePopupClick()
         {
             Result result = Result.Success;
-            string milestonekey = NullDefault.StringDefault;
+            string schemekey = NullDefault.StringDefault;
 
-            object parentid = GetStateValue("ParentId");	//Retrieve milestone key from the hashtable
+            object parentid = GetStateValue("ParentId");	//Retrieve scheme key from the hashtable
 
             if (parentid != null)
             {
-                milestonekey = Converter.CastToString(parentid);
+                schemekey = Converter.CastToString(parentid);
 
                 //Store GUI control's ID in the hashtable
                 SaveStateValue("SourceId", VContext.SourceID);
 
                 result += CallChildApplet(m_DecrementMilestonePopupMoniker,
                     new EventDelegate(this.OnDecrementMilestonePopupClosed),
-                    milestonekey);
+                    schemekey);
             }
 
             return result;

@@ -38,7 +38,7 @@ namespace Welririx.Billing
 		{
 			Result res = Result.Success;
 
-			IDelinquencyMilestoneCollection dmsColl = (IDelinquencyMilestoneCollection)CompList.GetByID(m_DelinquencyMilstoneCollection);
+			IDelinquencyMilestoneCollection dmsColl = (IDelinquencyMilestoneCollection)CompList.GetByID(m_DelinquencyMilestoneCollection);
 			if(dmsColl != null)
 			{
 				res += dmsColl.Clear();
@@ -318,11 +318,11 @@ namespace Welririx.Billing
 					{
 						if(updateGrid || p_PageMode == DELINQUENCY_PAGE_MODE.Delete)
 						{
-							int iResulttemp = NullDefault.IntDefault;
-							res += oDMSLog.GetDelinquencyMSLogsCount(ref iResulttemp);
+							int iCount = NullDefault.IntDefault;
+							res += oDMSLog.GetDelinquencyMSLogsCount(ref iCount);
 							if (res.IsSuccess)
 							{
-								if(iResulttemp > 0)
+								if(iCount > 0)
 								{
 									res += DisplayMessage("PRIMARYKeyViolation");
 									res += oGridState.Refresh(true);							
@@ -392,8 +392,8 @@ namespace Welririx.Billing
 				}
 
 				//get parent id
-				string parendID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
-				if (parendID == null)
+				string parentID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
+				if (parentID == null)
 				{
 					res += new Result(this, 4, ResultSeverity.Error , LoadLocalString("LoadMSNoticeByGridRowUnabletoGetParentID"));
 				}
@@ -423,7 +423,7 @@ namespace Welririx.Billing
                     {
                         if (p_PageMode != DELINQUENCY_PAGE_MODE.Delete)
                         {
-                            oDMSNotice.Milestone.MilestoneKey = Converter.CastToInt(parendID);
+                            oDMSNotice.Milestone.MilestoneKey = Converter.CastToInt(parentID);
                             oDMSNotice.CorrespondenceProcessSetup.CorrespondenceProcessSetupKey = GetIntCellValue(oGridRowCollection[0].Cells["gcCorrespondenceProcessSetupKey"].Value);
                             PerformDMSActionType iPrefType = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(oGridRowCollection[0].Cells["gdPerformOn"].Value));
                             oDMSNotice.PerformOn = iPrefType;
@@ -445,12 +445,12 @@ namespace Welririx.Billing
                         }
 
                         //Check PK violation here
-                        int tempResult = NullDefault.IntDefault;
-                        res += oDMSNotice.GetDelinquencyMSNoticeCount(ref tempResult);
+                        int iCount = NullDefault.IntDefault;
+                        res += oDMSNotice.GetDelinquencyMSNoticeCount(ref iCount);
 
                         if (res.IsSuccess)
                         {
-                            if (tempResult > 0)
+                            if (iCount > 0)
                             {
                                 res += DisplayMessage("PRIMARYKeyViolation");
                                 res += oGridState.ClearData();
@@ -555,8 +555,8 @@ namespace Welririx.Billing
 				}
 
 				//get parent id
-				string parendID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
-				if (parendID == null)
+				string parentID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
+				if (parentID == null)
 				{
 					res += new Result(this, 4, ResultSeverity.Error , LoadLocalString("LoadOneoffChargeByGridRowUnabletoGetParentID"));
 				}
@@ -593,7 +593,7 @@ namespace Welririx.Billing
 					{
 						if(p_PageMode != DELINQUENCY_PAGE_MODE.Delete)
 						{
-							oDMSOneoffCharge.Milestone.MilestoneKey = Converter.CastToInt(parendID);
+							oDMSOneoffCharge.Milestone.MilestoneKey = Converter.CastToInt(parentID);
 							PerformDMSActionType iPrefType = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(oGridRowCollection[0].Cells["gdPerformOn"].Value));
 							oDMSOneoffCharge.PerformOn = iPrefType;
 							oDMSOneoffCharge.DisplayOrder = GetIntCellValue(oGridRowCollection[0].Cells["gdDisplayOrder"].Value);
@@ -633,12 +633,12 @@ namespace Welririx.Billing
 							if(updateGrid || p_PageMode == DELINQUENCY_PAGE_MODE.Delete)
 							{
 								//Check PK violation here
-								int tempResult = NullDefault.IntDefault;
-								res += oDMSOneoffCharge.GetDelinquencyMSOneoffChargesCount(ref tempResult);
+								int iCount = NullDefault.IntDefault;
+								res += oDMSOneoffCharge.GetDelinquencyMSOneoffChargesCount(ref iCount);
 								
 								if (res.IsSuccess)
 								{
-									if(tempResult > 0)
+									if(iCount > 0)
 									{
 										res += DisplayMessage("PRIMARYKeyViolation");
 										res += oGridState.ClearData();

@@ -138,11 +138,11 @@ namespace Welririx.Billing
                     {
                         DataRow lRow = lDtDSBillTypes.Rows.Find(lobjGridAssociatedBillType.DeletedKeys[0]);
 
-                        bool lBolIsValidBillTypeToDelte;
-                        lobjResult += ValidateBillType(Converter.CastToInt(lRow["gcBillTypeKey"]), out lBolIsValidBillTypeToDelte);
+                        bool lBolIsValidBillTypeToDelete;
+                        lobjResult += ValidateBillType(Converter.CastToInt(lRow["gcBillTypeKey"]), out lBolIsValidBillTypeToDelete);
                         if (lobjResult.IsSuccess)
                         {
-                            if (lBolIsValidBillTypeToDelte)
+                            if (lBolIsValidBillTypeToDelete)
                             {
                                 if (lRow["gcStatus"].Equals(Converter.CastToString(DelinquencySetupBillTypeMode.ADD)))
                                 {
@@ -262,15 +262,15 @@ namespace Welririx.Billing
         private Result ValidateResolutionCodeChange(string p_SourceId)
         {
             Result lobjResult = Result.Success;
-            string lsMilestone = NullDefault.StringDefault;
-            lsMilestone = Converter.CastToString(GetControlValue(GetDecoratedName(p_SourceId)));
-            if (lsMilestone != NullDefault.StringDefault)
+            string lsResolutionCode = NullDefault.StringDefault;
+            lsResolutionCode = Converter.CastToString(GetControlValue(GetDecoratedName(p_SourceId)));
+            if (lsResolutionCode != NullDefault.StringDefault)
             {
                 IDelinquencyResolution lobjDelinquencyResolution =
                     ServerApplication.NewComponent(m_DELINQUENCYRESOLUTIONMoniker, null, CurrentUser) as IDelinquencyResolution;
                 if (lobjDelinquencyResolution != null)
                 {
-                    lobjDelinquencyResolution.Code = lsMilestone;
+                    lobjDelinquencyResolution.Code = lsResolutionCode;
                     lobjResult = lobjDelinquencyResolution.Load();
                     if (lobjResult.IsNoDataFound)
                     {

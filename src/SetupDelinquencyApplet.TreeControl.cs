@@ -42,9 +42,9 @@ namespace Welririx.Billing
                         {
                             if (l_Result.IsNoDataFound)
                             {
-                                string m_strMessage = NullDefault.StringDefault;
-                                l_Result += LoadLocalString(ref m_strMessage, "NoDataFound");
-                                l_Result += OpenMessageBox(m_strMessage);
+                                string l_strMessage = NullDefault.StringDefault;
+                                l_Result += LoadLocalString(ref l_strMessage, "NoDataFound");
+                                l_Result += OpenMessageBox(l_strMessage);
                             }
                             else
                             {
@@ -93,9 +93,9 @@ namespace Welririx.Billing
                         {
                             if (l_Result.IsNoDataFound)
                             {
-                                string m_strMessage = NullDefault.StringDefault;
-                                l_Result += LoadLocalString(ref m_strMessage, "NoDataFound");
-                                l_Result += OpenMessageBox(m_strMessage);
+                                string l_strMessage = NullDefault.StringDefault;
+                                l_Result += LoadLocalString(ref l_strMessage, "NoDataFound");
+                                l_Result += OpenMessageBox(l_strMessage);
                             }
                             else
                             {
@@ -145,9 +145,9 @@ namespace Welririx.Billing
                         {
                             if (l_Result.IsNoDataFound)
                             {
-                                string m_strMessage = NullDefault.StringDefault;
-                                l_Result += LoadLocalString(ref m_strMessage, "NoDataFound");
-                                l_Result += OpenMessageBox(m_strMessage);
+                                string l_strMessage = NullDefault.StringDefault;
+                                l_Result += LoadLocalString(ref l_strMessage, "NoDataFound");
+                                l_Result += OpenMessageBox(l_strMessage);
                             }
                             else
                             {
@@ -203,16 +203,16 @@ namespace Welririx.Billing
                     l_Result += l_objDelinquencySetup.EntryGroupFormula.Clear();
                 }
 
-                bool l_blnDuplicate = NullDefault.BoolDefault;
+                bool l_blnValidSetupName = NullDefault.BoolDefault;
 
                 if (l_Result.IsSuccess)
                 {
-                    l_Result += CheckSetupName(l_objDelinquencySetup, ref l_blnDuplicate, p_CurrentAction);
+                    l_Result += CheckSetupName(l_objDelinquencySetup, ref l_blnValidSetupName, p_CurrentAction);
                 }
 
                 if (l_Result.IsSuccess)
                 {
-                    if (l_blnDuplicate)
+                    if (l_blnValidSetupName)
                     {
                         DataTable dtBillTypes = GetStateValue("DelinquencySetupBillTypes") as DataTable;
                         if (dtBillTypes != null)
@@ -279,10 +279,10 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        string m_strMessage = NullDefault.StringDefault;
-                        l_Result += LoadLocalString(ref m_strMessage, "DUPLICATESetupName");
+                        string l_strMessage = NullDefault.StringDefault;
+                        l_Result += LoadLocalString(ref l_strMessage, "DUPLICATESetupName");
 
-                        l_Result += new Result(this, 13L, ResultSeverity.Error, m_strMessage);
+                        l_Result += new Result(this, 13L, ResultSeverity.Error, l_strMessage);
                     }
                 }
             }
@@ -320,10 +320,10 @@ namespace Welririx.Billing
 
                 if (l_Result.Code == Common.Errors.DUPLICATEKEY)
                 {
-                    string m_strMessage = NullDefault.StringDefault;
-                    l_Result += LoadLocalString(ref m_strMessage, "DUPLICATEGroupCode");
+                    string l_strMessage = NullDefault.StringDefault;
+                    l_Result += LoadLocalString(ref l_strMessage, "DUPLICATEGroupCode");
 
-                    l_Result = new Result(this, 9L, ResultSeverity.Error, m_strMessage);
+                    l_Result = new Result(this, 9L, ResultSeverity.Error, l_strMessage);
                 }
             }
             else
@@ -360,9 +360,9 @@ namespace Welririx.Billing
 
                 if (l_Result.Code == Common.Errors.DUPLICATEKEY)
                 {
-                    string m_strMessage = NullDefault.StringDefault;
-                    l_Result += LoadLocalString(ref m_strMessage, "DUPLICATESchemeCode");
-                    l_Result = new Result(this, 10L, ResultSeverity.Error, m_strMessage);
+                    string l_strMessage = NullDefault.StringDefault;
+                    l_Result += LoadLocalString(ref l_strMessage, "DUPLICATESchemeCode");
+                    l_Result = new Result(this, 10L, ResultSeverity.Error, l_strMessage);
                 }
             }
             else
@@ -404,9 +404,9 @@ namespace Welririx.Billing
 
             if (l_Result.Code == Common.Errors.DUPLICATEKEY)
             {
-                string m_strMessage = NullDefault.StringDefault;
-                l_Result += LoadLocalString(ref m_strMessage, "DUPLICATEMilestoneCode");
-                l_Result = new Result(this, 11L, ResultSeverity.Error, m_strMessage);
+                string l_strMessage = NullDefault.StringDefault;
+                l_Result += LoadLocalString(ref l_strMessage, "DUPLICATEMilestoneCode");
+                l_Result = new Result(this, 11L, ResultSeverity.Error, l_strMessage);
             }
 
             return l_Result;
@@ -469,9 +469,9 @@ namespace Welririx.Billing
                     {
                         if (l_Result.IsNoDataFound)
                         {
-                            string m_strMessage = NullDefault.StringDefault;
-                            l_Result += LoadLocalString(ref m_strMessage, "NoDataFound");
-                            l_Result += OpenMessageBox(m_strMessage);
+                            string l_strMessage = NullDefault.StringDefault;
+                            l_Result += LoadLocalString(ref l_strMessage, "NoDataFound");
+                            l_Result += OpenMessageBox(l_strMessage);
                             l_Result += RefreshTree();
                         }
                         else
@@ -505,23 +505,23 @@ namespace Welririx.Billing
         {
             Result l_Result = Result.Success;
 
-            IDelinquencySetupCollection returnCollection = NewComponent(m_DELINQUENCYSETUPSMoniker, CurrentUser) as IDelinquencySetupCollection;
+            IDelinquencySetupCollection l_objDelinquencySetupCollection = NewComponent(m_DELINQUENCYSETUPSMoniker, CurrentUser) as IDelinquencySetupCollection;
 
-            if (returnCollection != null)
+            if (l_objDelinquencySetupCollection != null)
             {
-                l_Result += returnCollection.LoadDelinquencySetupByDisplayOrder();
+                l_Result += l_objDelinquencySetupCollection.LoadDelinquencySetupByDisplayOrder();
                 if (l_Result.IsSuccess)
                 {
                     if (l_Result.IsNoDataFound)
                     {
-                        string m_strMessage = NullDefault.StringDefault;
-                        l_Result += LoadLocalString(ref m_strMessage, "NoDataFound");
-                        l_Result += OpenMessageBox(m_strMessage);
+                        string l_strMessage = NullDefault.StringDefault;
+                        l_Result += LoadLocalString(ref l_strMessage, "NoDataFound");
+                        l_Result += OpenMessageBox(l_strMessage);
                         l_Result += RefreshTree();
                     }
                     else
                     {
-                        foreach (IDelinquencySetup l_DelinquencySetup in returnCollection)
+                        foreach (IDelinquencySetup l_DelinquencySetup in l_objDelinquencySetupCollection)
                         {
                             l_Result += AddRootChildNode(l_DelinquencySetup);
                             if (!l_Result.IsSuccess)
@@ -546,32 +546,32 @@ namespace Welririx.Billing
         private Result AddRootChildNode(IDelinquencySetup p_objDelinquency)
         {
             Result l_Result = Result.Success;
-            DELINQUENCY_NODE l_objDelinquency;
+            DELINQUENCY_NODE l_NodeInfo;
 
             //Create Node details
-            l_objDelinquency = new DELINQUENCY_NODE();
+            l_NodeInfo = new DELINQUENCY_NODE();
 
             if (l_Result.IsSuccess)
             {
-                l_objDelinquency.NodeId = (SetupDelinquencyApplet.DELINQUENCY_NODE_TYPE.Delinquency) + "_" + (NullDefault.IntDefault) + "_" + (p_objDelinquency.DelinquencySetupKey) + "_" + "Setup:" + 0;
-                l_objDelinquency.NodeText = p_objDelinquency.DelinquencySetupName;
-                l_objDelinquency.ParentNodeId = m_DelinquencySetup_Node_Id;
+                l_NodeInfo.NodeId = (SetupDelinquencyApplet.DELINQUENCY_NODE_TYPE.Delinquency) + "_" + (NullDefault.IntDefault) + "_" + (p_objDelinquency.DelinquencySetupKey) + "_" + "Setup:" + 0;
+                l_NodeInfo.NodeText = p_objDelinquency.DelinquencySetupName;
+                l_NodeInfo.ParentNodeId = m_DelinquencySetup_Node_Id;
 
-                l_Result += AddCodeNode(l_objDelinquency, m_OpenSetupContextMenu, m_OPENDELINQUENCYACCESSCODE, m_CreateGroupContextMenu, m_ADDGROUPACCESSCODE, "multifolder");
+                l_Result += AddCodeNode(l_NodeInfo, m_OpenSetupContextMenu, m_OPENDELINQUENCYACCESSCODE, m_CreateGroupContextMenu, m_ADDGROUPACCESSCODE, "multifolder");
             }
 
             return l_Result;
         }
 
-        private Result GetDelinquencySetupKey(ref int p_RootNoodId)
+        private Result GetDelinquencySetupKey(ref int p_RootNodeId)
         {
             Result l_Result = Result.Success;
 
-            IDelinquencySetupCollection p_DelinquencySetupCollection = (IDelinquencySetupCollection)ServerApplication.NewComponent(m_DELINQUENCYSETUPSMoniker, null, CurrentUser);
+            IDelinquencySetupCollection l_objDelinquencySetupCollection = (IDelinquencySetupCollection)ServerApplication.NewComponent(m_DELINQUENCYSETUPSMoniker, null, CurrentUser);
 
-            if (p_DelinquencySetupCollection != null)
+            if (l_objDelinquencySetupCollection != null)
             {
-                l_Result += p_DelinquencySetupCollection.Clear();
+                l_Result += l_objDelinquencySetupCollection.Clear();
             }
             else
             {
@@ -581,26 +581,26 @@ namespace Welririx.Billing
             if (l_Result.IsSuccess)
             {
                 //Load Setup Collection
-                l_Result += p_DelinquencySetupCollection.Load();
+                l_Result += l_objDelinquencySetupCollection.Load();
                 if (l_Result.IsSuccess)
                 {
                     if (l_Result.IsNoDataFound)
                     {
-                        string m_strMessage = NullDefault.StringDefault;
-                        l_Result += LoadLocalString(ref m_strMessage, "NoDataFound");
-                        l_Result += OpenMessageBox(m_strMessage);
+                        string l_strMessage = NullDefault.StringDefault;
+                        l_Result += LoadLocalString(ref l_strMessage, "NoDataFound");
+                        l_Result += OpenMessageBox(l_strMessage);
                         l_Result += RefreshTree();
                     }
                     else
                     {
                         IDelinquencySetup l_objSetup = (IDelinquencySetup)ServerApplication.NewComponent(m_DELINQUENCYSETUPMoniker, null, CurrentUser);
 
-                        l_Result += l_objSetup.CopyFrom((IComponent)p_DelinquencySetupCollection[0], true);
+                        l_Result += l_objSetup.CopyFrom((IComponent)l_objDelinquencySetupCollection[0], true);
 
                         if (l_Result.IsSuccess)
                         {
-                            p_RootNoodId = l_objSetup.DelinquencySetupKey;
-                            SaveStateValue("RootNoodId", p_RootNoodId);
+                            p_RootNodeId = l_objSetup.DelinquencySetupKey;
+                            SaveStateValue("RootNoodId", p_RootNodeId);
                         }
                     }
                 }
@@ -632,9 +632,9 @@ namespace Welririx.Billing
                 {
                     if (l_Result.IsNoDataFound)
                     {
-                        string m_strMessage = NullDefault.StringDefault;
-                        l_Result += LoadLocalString(ref m_strMessage, "NoDataFound");
-                        l_Result += OpenMessageBox(m_strMessage);
+                        string l_strMessage = NullDefault.StringDefault;
+                        l_Result += LoadLocalString(ref l_strMessage, "NoDataFound");
+                        l_Result += OpenMessageBox(l_strMessage);
                         l_Result += RefreshTree();
                     }
                     else

@@ -43,7 +43,7 @@ namespace Welririx.Billing
         private const string m_DELINQUENCYSCHEME = "DelinquencyScheme";
         private const string m_DELINQUENCYSCHEMES = "DelinquencySchemeCollection";
         private const string m_DELINQUENCYMILESTONE = "DelinquencyMilestone";
-        private const string m_DelinquencyMilstoneCollection = "DelinquencyMilstoneCollection";
+        private const string m_DelinquencyMilestoneCollection = "DelinquencyMilstoneCollection";
         private const string m_DelinquencyMSLogComp = "DelinquencyMSLog";
         private const string m_DelinquencyMSLogCollection = "DelinquencyMSLogCollection";
 
@@ -264,7 +264,7 @@ namespace Welririx.Billing
                 AddToComplist(l_DelinquencyScheme, m_DELINQUENCYSCHEME);
                 AddToComplist(l_DelinquencySchemeCollection, m_DELINQUENCYSCHEMES);
                 AddToComplist(l_DelinquencyMilestone, m_DELINQUENCYMILESTONE);
-                AddToComplist(l_DelinquencyMilestoneCollection, m_DelinquencyMilstoneCollection);
+                AddToComplist(l_DelinquencyMilestoneCollection, m_DelinquencyMilestoneCollection);
                 AddToComplist(l_DelinquencyMSAlert, m_DelinquencyMSAlertComp);
                 AddToComplist(l_DelinquencyMSAlertCollection, m_DelinquencyMSAlertCollection);
                 AddToComplist(l_DelinquencyMSLog, m_DelinquencyMSLogComp);

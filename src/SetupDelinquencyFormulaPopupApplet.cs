@@ -152,7 +152,7 @@ namespace Welririx.Billing {
             string owner = (string)GetStateValue("owner");
             string evtName = (string)GetStateValue("event");
 
-            GridState curIfWorkGridState = (GridState)GetControlValue("CalcGrid");
+            GridState curFormulaGridState = (GridState)GetControlValue("CalcGrid");
             r = CallChildApplet("Welririx.EventMaintenance.CodeEventApplet", new EventDelegate(OnRefreshGrid), owner, evtName, "component", "", methodName);
             return r;
         }
@@ -175,20 +175,20 @@ namespace Welririx.Billing {
             string owner = (string)GetStateValue("owner");
             string evtName = (string)GetStateValue("event");
 
-            GridState curIfWorkGridState = (GridState)GetControlValue("CalcGrid");
+            GridState curFormulaGridState = (GridState)GetControlValue("CalcGrid");
 
-            int curDelIndex = int.Parse(Converter.CastToString(curIfWorkGridState.DeletedKeys[0]));
-            IEventHandler curIfWork = (IEventHandler)ServerApplication.NewComponent("Welririx.Core.EventHandler", null, CurrentUser);
-            curIfWork.HandlerKey = curDelIndex;
-            Result r = curIfWork.Load();
+            int curDelKey = int.Parse(Converter.CastToString(curFormulaGridState.DeletedKeys[0]));
+            IEventHandler curFormula = (IEventHandler)ServerApplication.NewComponent("Welririx.Core.EventHandler", null, CurrentUser);
+            curFormula.HandlerKey = curDelKey;
+            Result r = curFormula.Load();
             if (r.IsSuccess) {
-                r += curIfWork.BeginTransaction();
+                r += curFormula.BeginTransaction();
                 if (r.IsSuccess)
-                    r += curIfWork.Delete();
+                    r += curFormula.Delete();
                 if (r.IsSuccess)
-                    curIfWork.CommitTransaction();
+                    curFormula.CommitTransaction();
                 else
-                    curIfWork.RollBackTransaction();
+                    curFormula.RollBackTransaction();
             }
             return r;
         }
@@ -199,7 +199,7 @@ namespace Welririx.Billing {
             string evtName = (string)GetStateValue("event");
             int selectedIdent = (int)GetStateValue("selIdent");
 
-            GridState curIfWorkGridState = (GridState)GetControlValue("CalcGrid");
+            GridState curFormulaGridState = (GridState)GetControlValue("CalcGrid");
 
             // Create Data Table
             DataTable dt = new DataTable();
@@ -223,7 +223,7 @@ namespace Welririx.Billing {
                 }
             }
 
-            curIfWorkGridState.AddData(dt, false);
+            curFormulaGridState.AddData(dt, false);
 
             return r;
         }

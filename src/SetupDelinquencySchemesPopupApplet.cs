@@ -18,7 +18,7 @@ namespace Welririx.Billing
             public const long FAILEDOperation = 1;
         }
 
-        private const string m_SVIntialValues = "IntialValues";
+        private const string m_SVInitialValues = "IntialValues";
 
         private const string m_BILLINGProductFamily = "Billing";
 
@@ -36,7 +36,7 @@ namespace Welririx.Billing
             get { return (base.PagePath + "/" + m_PAGE); }
         }
 
-        public Result InitView(string p_sDeliquencySetup,
+        public Result InitView(string p_sDelinquencySetup,
           string p_sDelinquencyGroup,
           string p_sDelinquencyScheme)
         {
@@ -48,12 +48,12 @@ namespace Welririx.Billing
             {
                 SetupDelinquencySchemesPopupApplet.SearchCriteria sc;
 
-                sc.SetupName = p_sDeliquencySetup;
+                sc.SetupName = p_sDelinquencySetup;
                 sc.GroupName = p_sDelinquencyGroup;
                 sc.SchemeName = p_sDelinquencyScheme;
 
                 // save initial values as state
-                this.SaveStateValue(m_SVIntialValues, sc);
+                this.SaveStateValue(m_SVInitialValues, sc);
             }
 
             return result;
@@ -64,7 +64,7 @@ namespace Welririx.Billing
         /// </summary>
         protected override void CleanUpStateSettings()
         {
-            this.ClearStateValue(m_SVIntialValues);
+            this.ClearStateValue(m_SVInitialValues);
             base.CleanUpStateSettings();
         }
 
@@ -113,7 +113,7 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            Object value = this.GetStateValue(m_SVIntialValues);
+            Object value = this.GetStateValue(m_SVInitialValues);
             if (value != null)
             {
                 // SearchCriteria is a struct not a class; don't check for null
