@@ -47,8 +47,7 @@ namespace Welririx.Billing
                     rslt += new Result(this, 5899996, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoGetGridState"));
                 }
 
-                object parentID = this.GetStateValue("GridParentNodeID");
-                string parentNodeID = Converter.CastToString(parentID);
+                string parentNodeID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 
                 if (parentNodeID == null)
                 {
@@ -92,10 +91,9 @@ namespace Welririx.Billing
                         if (p_PageMode != DELINQUENCY_PAGE_MODE.Delete)
                         {
                             comp.Milestone.MilestoneKey = Converter.CastToInt(parentNodeID);
-                            PerformDMSActionType activePerform = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
-                            comp.PerformOn = activePerform;
+                            comp.PerformOn = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
                             comp.DisplayOrder = GetIntCellValue(gridRows[0].Cells["gdDisplayOrder"].Value);
-                            comp.AutoGenerate = GetBooleanCellValue(Converter.CastToString(gridRows[0].Cells["gcAutoGenerate"].Value));
+                            comp.AutoGenerate = GetBooleanCellValue(gridRows[0].Cells["gcAutoGenerate"].Value);
 
 
                             if (rslt.IsSuccess)
@@ -109,8 +107,7 @@ namespace Welririx.Billing
                                     string handlerKey = GetStringCellValue(gridRows[0].Cells["gcHandlerKey"].Value);
                                     if (handlerKey != NullDefault.StringDefault)
                                     {
-                                        int key = Converter.CastToInt(handlerKey);
-                                        comp.ConditionFormula.HandlerKey = key;
+                                        comp.ConditionFormula.HandlerKey = Converter.CastToInt(handlerKey);
                                     }
                                 }
                             }
@@ -232,8 +229,7 @@ namespace Welririx.Billing
                     rslt += new Result(this, 5, ResultSeverity.Severe, "Failed to get the GridSate");
                 }
 
-                object parentID = this.GetStateValue("GridParentNodeID");
-                string parentNodeID = Converter.CastToString(parentID);
+                string parentNodeID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 
                 if (parentNodeID == null)
                 {
@@ -278,8 +274,7 @@ namespace Welririx.Billing
                         if (pageMode != DELINQUENCY_PAGE_MODE.Delete)
                         {
                             comp.Milestone.MilestoneKey = Converter.CastToInt(parentNodeID);
-                            PerformDMSActionType activePerform = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
-                            comp.PerformOn = activePerform;
+                            comp.PerformOn = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
                             comp.DisplayOrder = GetIntCellValue(gridRows[0].Cells["gcDisplayOrder"].Value);
 
                             if (rslt.IsSuccess)
@@ -293,8 +288,7 @@ namespace Welririx.Billing
                                     string handlerKey = GetStringCellValue(gridRows[0].Cells["gcHandlerKey"].Value);
                                     if (handlerKey != NullDefault.StringDefault)
                                     {
-                                        int key = Converter.CastToInt(handlerKey);
-                                        comp.ConditionFormula.HandlerKey = key;
+                                        comp.ConditionFormula.HandlerKey = Converter.CastToInt(handlerKey);
                                     }
                                 }
                             }
@@ -420,8 +414,7 @@ namespace Welririx.Billing
                     rslt += new Result(this, 5, ResultSeverity.Severe, LoadLocalString("LoadMSAlertByGridRowCouldNotGetGridState"));
                 }
 
-                object parentID = this.GetStateValue("GridParentNodeID");
-                string parentNodeID = Converter.CastToString(parentID);
+                string parentNodeID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 
                 if (parentNodeID == null)
                 {
@@ -493,9 +486,7 @@ namespace Welririx.Billing
                             comp.ApplyToAccount = GetBooleanCellValue(gridRows[0].Cells["gcApplyToAccount"].Value);
                             comp.ApplyToContact = GetBooleanCellValue(gridRows[0].Cells["gcApplyToContact"].Value);
                             comp.DisplayOrder = GetIntCellValue(gridRows[0].Cells["gcDisplayorder"].Value);
-                            PerformDMSActionType activePerform = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
-
-                            comp.PerformOn = activePerform;
+                            comp.PerformOn = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
                             comp.Reason.Code = GetStringCellValue(gridRows[0].Cells["gcAlertReason"].Value);
                             if (GetStringCellValue(gridRows[0].Cells["gcAlertConditionFormula"].Value).Equals(NullDefault.StringDefault))
                             {
@@ -506,8 +497,7 @@ namespace Welririx.Billing
                                 string strhandlerkey = GetStringCellValue(gridRows[0].Cells["gcHandlerKey"].Value);
                                 if (strhandlerkey != NullDefault.StringDefault)
                                 {
-                                    int key = Converter.CastToInt(strhandlerkey);
-                                    comp.ConditionFormula.HandlerKey = key;
+                                    comp.ConditionFormula.HandlerKey = Converter.CastToInt(strhandlerkey);
                                 }
                             }
                         }
@@ -604,8 +594,7 @@ namespace Welririx.Billing
                     rslt += new Result(this, 6, ResultSeverity.Severe, LoadLocalString("LoadDepositChargeByGridRowUnabletoGetGridState"));
                 }
 
-                object parentID = this.GetStateValue("GridParentNodeID");
-                string parentNodeID = Converter.CastToString(parentID);
+                string parentNodeID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 
                 if (parentNodeID == null)
                 {
@@ -648,8 +637,7 @@ namespace Welririx.Billing
                         if (p_PageMode != DELINQUENCY_PAGE_MODE.Delete)
                         {
                             comp.Milestone.MilestoneKey = Converter.CastToInt(parentNodeID);
-                            PerformDMSActionType activePerform = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
-                            comp.PerformOn = activePerform;
+                            comp.PerformOn = (PerformDMSActionType)System.Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(gridRows[0].Cells["gdPerformOn"].Value));
                             comp.DisplayOrder = GetIntCellValue(gridRows[0].Cells["gdDisplayOrder"].Value);
                             if (GetStringCellValue(gridRows[0].Cells["gcDepositConditionalFormula"].Value).Equals(NullDefault.StringDefault))
                             {
@@ -660,8 +648,7 @@ namespace Welririx.Billing
                                 string handlerKey = GetStringCellValue(gridRows[0].Cells["gcHandlerKey"].Value);
                                 if (handlerKey != NullDefault.StringDefault)
                                 {
-                                    int key = Converter.CastToInt(handlerKey);
-                                    comp.ConditionFormula.HandlerKey = key;
+                                    comp.ConditionFormula.HandlerKey = Converter.CastToInt(handlerKey);
                                 }
                             }
 

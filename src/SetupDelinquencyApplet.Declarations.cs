@@ -178,8 +178,7 @@ namespace Welririx.Billing
                             objMSOneOffPenalty.Milestone.MilestoneKey = Converter.CastToInt(strGridParentNodeID);
 
                             // Setting the performOn
-                            PerformDMSActionType enumDMSActionType = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(grdRows[0].Cells["gdPerformOn"].Value));
-                            objMSOneOffPenalty.PerformOn = enumDMSActionType;
+                            objMSOneOffPenalty.PerformOn = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(grdRows[0].Cells["gdPerformOn"].Value));
 
                             // Setting the display order
                             objMSOneOffPenalty.DisplayOrder = GetIntCellValue(grdRows[0].Cells["gdDisplayOrder"].Value);
@@ -208,8 +207,7 @@ namespace Welririx.Billing
                                 string strOneoffPenaltyConditionKey = GetStringCellValue(grdRows[0].Cells["gcHandlerKey"].Value);
                                 if (strOneoffPenaltyConditionKey != Welririx.Core.Business.NullDefault.StringDefault)
                                 {
-                                    int intOneoffPenaltyConditionKey = Converter.CastToInt(strOneoffPenaltyConditionKey);
-                                    objMSOneOffPenalty.ConditionFormula.HandlerKey = intOneoffPenaltyConditionKey;
+                                    objMSOneOffPenalty.ConditionFormula.HandlerKey = Converter.CastToInt(strOneoffPenaltyConditionKey);
                                 }
                             }
                         }

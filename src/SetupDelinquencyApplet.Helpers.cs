@@ -392,10 +392,8 @@ namespace Welririx.Billing
             string[] arrNode = p_Node.Split('_');
             if (arrNode.Length == 4)
             {
-                DELINQUENCY_NODE_TYPE nodeType = (DELINQUENCY_NODE_TYPE)Enum.Parse(
+                p_NodeInfo.NodeType = (DELINQUENCY_NODE_TYPE)Enum.Parse(
                                                                 typeof(DELINQUENCY_NODE_TYPE), arrNode[0]);
-
-                p_NodeInfo.NodeType = nodeType;
                 p_NodeInfo.ParentKey = arrNode[1];
                 p_NodeInfo.NodeKey = arrNode[2];
                 p_NodeInfo.NodeId = p_Node;

@@ -197,8 +197,7 @@ namespace Welririx.Billing
 						if (selectedRow != null)
 						{
 							//CR#465.181 START:
-							object code = selectedRow.Cells["DelinquencyResolution.Code"].Value;
-                            delinquencyMilestone.ResolutionCode.Code = Converter.CastToString(code);
+							delinquencyMilestone.ResolutionCode.Code = Converter.CastToString(selectedRow.Cells["DelinquencyResolution.Code"].Value);
 							//CR#465.181 END
 						}
 					}
@@ -434,9 +433,8 @@ namespace Welririx.Billing
 							}
 							catch (Exception exc)
 							{
-								string message = " in OnOneoffChargePopupClosed().";
 								result = result + new Result(this, (int)DelinquencyError.EXCEPTION_OCCURE,
-									ResultSeverity.Error, message+exc.Message);								
+									ResultSeverity.Error, " in OnOneoffChargePopupClosed()." + exc.Message);								
 							}							
 						}
 						else
@@ -613,9 +611,8 @@ namespace Welririx.Billing
 							}
 							catch (Exception exc)
 							{
-								string message = " in OnDepositChargePopupClosed().";
 								result = result + new Result(this, (int)DelinquencyError.EXCEPTION_OCCURE,
-									ResultSeverity.Error, message+exc.Message);								
+									ResultSeverity.Error, " in OnDepositChargePopupClosed()." + exc.Message);								
 							}							
 						}
 						else
@@ -831,8 +828,7 @@ namespace Welririx.Billing
 						if (selectedRow != null)
 						{
 							//CR#465.181 START:
-							object code = selectedRow.Cells["DelinquencyResolution.Code"].Value;
-                            delinquencyMilestone.ResolutionCode.Code = Converter.CastToString(code);
+							delinquencyMilestone.ResolutionCode.Code = Converter.CastToString(selectedRow.Cells["DelinquencyResolution.Code"].Value);
 							//CR#465.181 END
 						}
 					}

@@ -224,8 +224,7 @@ namespace Welririx.Billing
 
 			if (ValidatePageControls())
 			{
-				Object oCom = Welririx.Core.ServerApplication.NewComponent(m_DELINQUENCYLOGMoniker, null, CurrentUser );
-				IDelinquencyMSLog oDMSLog = (IDelinquencyMSLog)oCom;
+				IDelinquencyMSLog oDMSLog = (IDelinquencyMSLog)Welririx.Core.ServerApplication.NewComponent(m_DELINQUENCYLOGMoniker, null, CurrentUser );
 				GridState.GridRowCollection oGridRowCollection = new GridState.GridRowCollection();
 				GridState oGridState = GetControlValue(GetDecoratedName("grdMSLogs")) as GridState;
 				string sParentID  = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
@@ -285,8 +284,7 @@ namespace Welririx.Billing
 						oDMSLog.Milestone.MilestoneKey = Converter.CastToInt(sParentID);
 						oDMSLog.LogType.Code = GetStringCellValue(oGridRowCollection[0].Cells["dgLog"].Value);
 
-						PerformDMSActionType iPrefType = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(oGridRowCollection[0].Cells["gdPerformOn"].Value));
-						oDMSLog.PerformOn = iPrefType;
+						oDMSLog.PerformOn = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(oGridRowCollection[0].Cells["gdPerformOn"].Value));
 
 						oDMSLog.DisplayOrder = GetIntCellValue(oGridRowCollection[0].Cells["gdDisplayOrder"].Value);
 
@@ -425,8 +423,7 @@ namespace Welririx.Billing
                         {
                             oDMSNotice.Milestone.MilestoneKey = Converter.CastToInt(parentID);
                             oDMSNotice.CorrespondenceProcessSetup.CorrespondenceProcessSetupKey = GetIntCellValue(oGridRowCollection[0].Cells["gcCorrespondenceProcessSetupKey"].Value);
-                            PerformDMSActionType iPrefType = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(oGridRowCollection[0].Cells["gdPerformOn"].Value));
-                            oDMSNotice.PerformOn = iPrefType;
+                            oDMSNotice.PerformOn = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(oGridRowCollection[0].Cells["gdPerformOn"].Value));
                             oDMSNotice.DisplayOrder = GetIntCellValue(oGridRowCollection[0].Cells["gcDisplayOrder"].Value);
 
                             if (GetStringCellValue(oGridRowCollection[0].Cells["gcNoticeConditionFormula"].Value).Equals(NullDefault.StringDefault))
@@ -438,8 +435,7 @@ namespace Welririx.Billing
                                 string sFormulaKey = GetStringCellValue(oGridRowCollection[0].Cells["gcHandlerKey"].Value);
                                 if (sFormulaKey != NullDefault.StringDefault)
                                 {
-                                    int iFormulaKey = Converter.CastToInt(sFormulaKey);
-                                    oDMSNotice.ConditionFormula.HandlerKey = iFormulaKey;
+                                    oDMSNotice.ConditionFormula.HandlerKey = Converter.CastToInt(sFormulaKey);
                                 }
                             }
                         }
@@ -508,7 +504,6 @@ namespace Welririx.Billing
 			Result res = Result.Success;
 			IDelinquencyMSNotice oDMSNotice = (IDelinquencyMSNotice)CompList.GetByID(m_DelinquencyMSNoticeComp); 
             Welririx.Core.Correspondence.ICorrespondenceProcessSetup oCorrProcessSet = this.NewComponent("Welririx.Core.Notice.CorrespondenceProcessSetup", this.CurrentUser) as Welririx.Core.Correspondence.ICorrespondenceProcessSetup;
-            GridState.GridRowCollection oGridRowCollection = new GridState.GridRowCollection();
 			GridState oGridState = GetControlValue(GetDecoratedName("grdMSNotice")) as GridState;
 
 			if(oGridState.DeletedKeys.Count > 0)
@@ -594,8 +589,7 @@ namespace Welririx.Billing
 						if(p_PageMode != DELINQUENCY_PAGE_MODE.Delete)
 						{
 							oDMSOneoffCharge.Milestone.MilestoneKey = Converter.CastToInt(parentID);
-							PerformDMSActionType iPrefType = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(oGridRowCollection[0].Cells["gdPerformOn"].Value));
-							oDMSOneoffCharge.PerformOn = iPrefType;
+							oDMSOneoffCharge.PerformOn = (PerformDMSActionType)Enum.Parse(typeof(PerformDMSActionType), GetStringCellValue(oGridRowCollection[0].Cells["gdPerformOn"].Value));
 							oDMSOneoffCharge.DisplayOrder = GetIntCellValue(oGridRowCollection[0].Cells["gdDisplayOrder"].Value);
 
 							if(GetStringCellValue(oGridRowCollection[0].Cells["gcOneoffChargeConditionalFormula"].Value).Equals(NullDefault.StringDefault) ) 
@@ -607,8 +601,7 @@ namespace Welririx.Billing
 								string sFormulaKey = GetStringCellValue(oGridRowCollection[0].Cells["gcHandlerKey"].Value);
 								if(sFormulaKey != NullDefault.StringDefault)
 								{
-									int iFormulaKey = Converter.CastToInt(sFormulaKey);
-									oDMSOneoffCharge.ConditionFormula.HandlerKey = iFormulaKey;
+									oDMSOneoffCharge.ConditionFormula.HandlerKey = Converter.CastToInt(sFormulaKey);
 								}
 							}
 

@@ -38,7 +38,7 @@ namespace Welririx.Billing
                         ArrayList lArListKeys = new ArrayList();
                         foreach (IDelinquencySetupBillType lobjDSBillType in lobjDSBillTypeColl)
                         {
-                            lArListKeys.Add(((IBillTypeBase)lobjDSBillType.BillType).BillTypeKey);
+                            lArListKeys.Add(lobjDSBillType.BillType.BillTypeKey);
                         }
                         string lExpressionFilter = "gcStatus = '" + DelinquencySetupBillTypeMode.DELETE + "' OR gcStatus = '" + DelinquencySetupBillTypeMode.ADD + "'";
                         DataRow[] lRowsToEval = lobjDSBillTypes.Select(lExpressionFilter, "gcBillTypeKey ASC");
@@ -556,8 +556,7 @@ namespace Welririx.Billing
                 object oSelectedNodeInfo = GetStateValue("SelectedNodeInfo");
                 if (oSelectedNodeInfo != null)
                 {
-                    DELINQUENCY_NODE lSelectedNodeInfo = (DELINQUENCY_NODE)oSelectedNodeInfo;
-                    lobjResult += RefreshTree(lSelectedNodeInfo);
+                    lobjResult += RefreshTree((DELINQUENCY_NODE)oSelectedNodeInfo);
                 }
                 else
                 {

@@ -27,11 +27,7 @@ namespace Welririx.Billing
                     if (m_SelectedNode.NodeType == DELINQUENCY_NODE_TYPE.Delinquency)
                     {
                         SaveStateValue("CurrentPage", CURRENT_PAGE.DelinquencyGroup);
-                        string l_strUrlParameters = NullDefault.StringDefault;
-
-                        l_strUrlParameters = m_SelectedNode.NodeKey;
-
-                        l_Result += OpenDelinquencyPopup("/ManageDelinquencyGroup.aspx", 650, 415, LoadLocalString(m_DELINQUENCYGROUP), "AddDelinquencyGroup", l_strUrlParameters);
+                                                l_Result += OpenDelinquencyPopup("/ManageDelinquencyGroup.aspx", 650, 415, LoadLocalString(m_DELINQUENCYGROUP), "AddDelinquencyGroup", m_SelectedNode.NodeKey);
                     }
                     else
                     {
@@ -595,7 +591,7 @@ namespace Welririx.Billing
                     {
                         IDelinquencySetup l_objSetup = (IDelinquencySetup)ServerApplication.NewComponent(m_DELINQUENCYSETUPMoniker, null, CurrentUser);
 
-                        l_Result += l_objSetup.CopyFrom((IComponent)l_objDelinquencySetupCollection[0], true);
+                        l_Result += l_objSetup.CopyFrom(l_objDelinquencySetupCollection[0], true);
 
                         if (l_Result.IsSuccess)
                         {

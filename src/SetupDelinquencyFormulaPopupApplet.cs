@@ -128,8 +128,7 @@ namespace Welririx.Billing {
             ev.Name = evtName;
             r = ev.Load();
             if (r.IsSuccess) {
-                IEventHandlerCollection coll = ev.AssociatedEvents;
-                foreach (IEventHandler handler in coll) {
+                foreach (IEventHandler handler in ev.AssociatedEvents) {
                     DataRow row = dt.NewRow();
                     row["intName"] = handler.HandlerKey;
                     row["dispName"] = handler.HandlerDisplayName;
@@ -213,9 +212,8 @@ namespace Welririx.Billing {
             ev.Name = evtName;
             r = ev.Load();
             if (r.IsSuccess) {
-                ((IReadOnlyComponent)ev.AssociatedEvents).Load();
-                IEventHandlerCollection coll = ev.AssociatedEvents;
-                foreach (IEventHandler handler in coll) {
+                ev.AssociatedEvents.Load();
+                foreach (IEventHandler handler in ev.AssociatedEvents) {
                     DataRow row = dt.NewRow();
                     row["intName"] = handler.HandlerKey;
                     row["dispName"] = handler.HandlerDisplayName;
