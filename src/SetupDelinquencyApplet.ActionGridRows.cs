@@ -38,7 +38,7 @@ namespace Welririx.Billing
 
                 if (comp == null)
                 {
-                    rslt += new Result(this, 2, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadObj"));
+                    rslt += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadObj"));
                 }
 
                 GridState gridState = GetControlValue(GetDecoratedName("grdServiceRequest")) as GridState;
@@ -51,7 +51,7 @@ namespace Welririx.Billing
 
                 if (parentNodeID == null)
                 {
-                    rslt += new Result(this, 4, ResultSeverity.Severe, LoadLocalString("UnabletoGetParentID"));
+                    rslt += new Result(this, ResultCodesApplet.NOParentId, ResultSeverity.Severe, LoadLocalString("UnabletoGetParentID"));
                 }
 
                 if (rslt.IsSuccess)
@@ -134,7 +134,7 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    tempRslt += new Result(this, 2, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadSR"));
+                                    tempRslt += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadSR"));
                                 }
 
                                 rslt += tempRslt;
@@ -220,20 +220,20 @@ namespace Welririx.Billing
 
                 if (comp == null)
                 {
-                    rslt += new Result(this, 6, ResultSeverity.Severe, "Failed to initialize the DelinquencyMSCreditRate object");
+                    rslt += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Severe, "Failed to initialize the DelinquencyMSCreditRate object");
                 }
 
                 GridState gridState = GetControlValue(GetDecoratedName("grdCreditRate")) as GridState;
                 if (gridState == null)
                 {
-                    rslt += new Result(this, 5, ResultSeverity.Severe, "Failed to get the GridSate");
+                    rslt += new Result(this, ResultCodesApplet.NOGridState, ResultSeverity.Severe, "Failed to get the GridSate");
                 }
 
                 string parentNodeID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 
                 if (parentNodeID == null)
                 {
-                    rslt += new Result(this, 4, ResultSeverity.Severe, LoadLocalString("UnabletoGetParentID"));
+                    rslt += new Result(this, ResultCodesApplet.NOParentId, ResultSeverity.Severe, LoadLocalString("UnabletoGetParentID"));
                 }
 
                 if (rslt.IsSuccess)
@@ -316,7 +316,7 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    tempRslt += new Result(this, 2, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadSR"));
+                                    tempRslt += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadSR"));
                                 }
 
                                 rslt += tempRslt;
@@ -404,21 +404,21 @@ namespace Welririx.Billing
 
                 if (comp == null)
                 {
-                    rslt += new Result(this, 2, ResultSeverity.Severe, LoadLocalString("LoadMSAlertByGridRowUnabletoLoadObj"));
+                    rslt += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, LoadLocalString("LoadMSAlertByGridRowUnabletoLoadObj"));
                 }
 
                 GridState gridState = GetControlValue(GetDecoratedName("gridMSAlert")) as GridState;
 
                 if (gridState == null)
                 {
-                    rslt += new Result(this, 5, ResultSeverity.Severe, LoadLocalString("LoadMSAlertByGridRowCouldNotGetGridState"));
+                    rslt += new Result(this, ResultCodesApplet.NOGridState, ResultSeverity.Severe, LoadLocalString("LoadMSAlertByGridRowCouldNotGetGridState"));
                 }
 
                 string parentNodeID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 
                 if (parentNodeID == null)
                 {
-                    rslt += new Result(this, 4, ResultSeverity.Severe, LoadLocalString("LoadMSAlertByGridRowUnabletoGetParentID"));
+                    rslt += new Result(this, ResultCodesApplet.NOParentId, ResultSeverity.Severe, LoadLocalString("LoadMSAlertByGridRowUnabletoGetParentID"));
                 }
 
                 if (rslt.IsSuccess)
@@ -584,21 +584,21 @@ namespace Welririx.Billing
 
                 if (comp == null)
                 {
-                    rslt += new Result(this, 2, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadObj"));
+                    rslt += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadObj"));
                 }
 
                 GridState gridState = GetControlValue(GetDecoratedName("grdDepositCharge")) as GridState;
 
                 if (gridState == null)
                 {
-                    rslt += new Result(this, 6, ResultSeverity.Severe, LoadLocalString("LoadDepositChargeByGridRowUnabletoGetGridState"));
+                    rslt += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Severe, LoadLocalString("LoadDepositChargeByGridRowUnabletoGetGridState"));
                 }
 
                 string parentNodeID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 
                 if (parentNodeID == null)
                 {
-                    rslt += new Result(this, 4, ResultSeverity.Severe, LoadLocalString("LoadDepositChargeByGridRowUnabletoGetParentID"));
+                    rslt += new Result(this, ResultCodesApplet.NOParentId, ResultSeverity.Severe, LoadLocalString("LoadDepositChargeByGridRowUnabletoGetParentID"));
                 }
 
                 if (rslt.IsSuccess)

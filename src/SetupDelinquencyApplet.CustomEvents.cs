@@ -63,12 +63,12 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						l_Result += new Result(this,2, ResultSeverity.Error, LoadLocalString("GetCountNumberUnabletoRunStatement"));
+						l_Result += new Result(this,ResultCodesApplet.FAILOperation, ResultSeverity.Error, LoadLocalString("GetCountNumberUnabletoRunStatement"));
 					}
 				}
 				else
 				{
-					l_Result += new Result(this,2, ResultSeverity.Error, LoadLocalString("GetCountNumberUnabletoLoadSchema"));
+					l_Result += new Result(this,ResultCodesApplet.FAILOperation, ResultSeverity.Error, LoadLocalString("GetCountNumberUnabletoLoadSchema"));
 				}
 			}
 			return l_Result;
@@ -101,7 +101,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					l_Result += new Result(this,2, ResultSeverity.Error, LoadLocalString("OnSaveRecordUnabletoGetSessionValue"));	
+					l_Result += new Result(this,ResultCodesApplet.FAILOperation, ResultSeverity.Error, LoadLocalString("OnSaveRecordUnabletoGetSessionValue"));	
 				}
 				if (l_Result.IsSuccess)
 				{
@@ -192,7 +192,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this,2, ResultSeverity.Error, LoadLocalString("OnSelectDurationUnabletoLoadObj"));	
+				l_Result += new Result(this,ResultCodesApplet.FAILOperation, ResultSeverity.Error, LoadLocalString("OnSelectDurationUnabletoLoadObj"));	
 			}
 			return l_Result;
 		}
@@ -226,7 +226,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this,2, ResultSeverity.Error, LoadLocalString("OnSelectNextFormulaUnabletoLoadObj"));	
+				l_Result += new Result(this,ResultCodesApplet.FAILOperation, ResultSeverity.Error, LoadLocalString("OnSelectNextFormulaUnabletoLoadObj"));	
 			}
 			return l_Result;
 		}
@@ -259,7 +259,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this,2, ResultSeverity.Error, LoadLocalString("OnSelectDecrementFormulaUnabletoLoadObj"));	
+				l_Result += new Result(this,ResultCodesApplet.FAILOperation, ResultSeverity.Error, LoadLocalString("OnSelectDecrementFormulaUnabletoLoadObj"));	
 			}
 			return l_Result;
 		}
@@ -292,7 +292,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this,6, ResultSeverity.Error, LoadLocalString("OnSelectReversePaymentFormulaUnabletoLoadObj"));	
+				l_Result += new Result(this,ResultCodesApplet.NOComponent, ResultSeverity.Error, LoadLocalString("OnSelectReversePaymentFormulaUnabletoLoadObj"));	
 			}
 			return l_Result;
 		}
@@ -326,7 +326,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this,6, ResultSeverity.Error, LoadLocalString("OnSelectAutoDecrementFormulaUnabletoLoadObj"));	
+				l_Result += new Result(this,ResultCodesApplet.NOComponent, ResultSeverity.Error, LoadLocalString("OnSelectAutoDecrementFormulaUnabletoLoadObj"));	
 			}
 			return l_Result;
 		}
@@ -355,7 +355,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this,6, ResultSeverity.Error, LoadLocalString("OnSelectResolveFormulaUnabletoLoadObj"));	
+				l_Result += new Result(this,ResultCodesApplet.NOComponent, ResultSeverity.Error, LoadLocalString("OnSelectResolveFormulaUnabletoLoadObj"));	
 			}
 			return l_Result;
 		}
@@ -388,7 +388,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this,6, ResultSeverity.Error, LoadLocalString("OnSelectResolutionCodeFormulaUnabletoLoadObj"));	
+				l_Result += new Result(this,ResultCodesApplet.NOComponent, ResultSeverity.Error, LoadLocalString("OnSelectResolutionCodeFormulaUnabletoLoadObj"));	
 			}
 			return l_Result;
 		}
@@ -445,9 +445,9 @@ namespace Welririx.Billing
             if (l_Notice != null)
                 l_CorrespondenceProcessSetupKey = l_Notice.CorrespondenceProcessSetup.CorrespondenceProcessSetupKey;
             else
-                l_Result += new Result(this, 6, ResultSeverity.Error, "CorrespondenceProcessSetup component is NULL in OnCorrespondenceProcessSetupZoom().", l_Result.Exception);
+                l_Result += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error, "CorrespondenceProcessSetup component is NULL in OnCorrespondenceProcessSetupZoom().", l_Result.Exception);
 
-            if (l_CorrespondenceProcessSetupKey != NullDefault.IntDefault && l_CorrespondenceProcessSetupKey > 1)
+            if (l_CorrespondenceProcessSetupKey != NullDefault.IntDefault && l_CorrespondenceProcessSetupKey > (int)Common.SandMSetupKeyValues.CPSETKeyNotDefined)
                 l_Result += CallChildApplet("Welririx.Core.Correspondence.CorrespondenceSetupLookupApplet", new EventDelegate(this.OnCorrespondenceProcessSetupPopupClose), true, l_CorrespondenceProcessSetupKey, 0);
             else
             {
@@ -477,7 +477,7 @@ namespace Welririx.Billing
                         l_Result += l_Grid.SetCellValue("_EDITOR_RECORD_", l_Grid.Columns["gcCorrespondenceProcessSetupKey"], l_Notice.CorrespondenceProcessSetup.CorrespondenceProcessSetupKey);
                     }
                     else
-                        l_Result += new Result(this, 5, ResultSeverity.Error, LoadLocalString("CannotFindGridState", "grdMSNotice"));
+                        l_Result += new Result(this, ResultCodesApplet.NOGridState, ResultSeverity.Error, LoadLocalString("CannotFindGridState", "grdMSNotice"));
                 }
             }
             return l_Result;
@@ -523,12 +523,12 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					l_Result +=new Result(this,2, ResultSeverity.Error, LoadLocalString("GetMilestoneCodeUnabletoLoadByKey"));	
+					l_Result +=new Result(this,ResultCodesApplet.FAILOperation, ResultSeverity.Error, LoadLocalString("GetMilestoneCodeUnabletoLoadByKey"));	
 				}
 			}
 			else
 			{
-				l_Result +=new Result(this,6, ResultSeverity.Error, LoadLocalString("GetMilestoneCodeUnabletoCreateComponent"));	
+				l_Result +=new Result(this,ResultCodesApplet.NOComponent, ResultSeverity.Error, LoadLocalString("GetMilestoneCodeUnabletoCreateComponent"));	
 			}
 			return l_Result;
 		}

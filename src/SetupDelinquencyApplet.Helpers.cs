@@ -43,7 +43,7 @@ namespace Welririx.Billing
                 nodeInfo.NodeText = objDelinquencyScheme.Code;
                 nodeInfo.ParentNodeId = m_SelectedNode.NodeId;
 
-                result += AddCodeNode(nodeInfo, m_OpenSchemeContextMenu, m_OPENSCHEMEACCESSCODE, NullDefault.StringDefault, 0, "page");
+                result += AddCodeNode(nodeInfo, m_OpenSchemeContextMenu, m_OPENSCHEMEACCESSCODE, NullDefault.StringDefault, m_DEFAULTACCESSCODE, "page");
             }
 
             return result;
@@ -63,7 +63,7 @@ namespace Welririx.Billing
                 nodeInfo.NodeText = m_DelinquencyActions_Node_Type;
                 nodeInfo.ParentNodeId = m_SelectedNode.NodeId;
 
-                result += AddCodeNode(nodeInfo, NullDefault.StringDefault, 0, NullDefault.StringDefault, 0, "none");
+                result += AddCodeNode(nodeInfo, NullDefault.StringDefault, m_DEFAULTACCESSCODE, NullDefault.StringDefault, m_DEFAULTACCESSCODE, "none");
             }
 
             return result;
@@ -83,7 +83,7 @@ namespace Welririx.Billing
                 nodeInfo.NodeText = m_DelinquencyMilestones_Node_Type;
                 nodeInfo.ParentNodeId = m_SelectedNode.NodeId;
               
-                result += AddCodeNode(nodeInfo, m_CreateMilestoneContextMenu, m_ADDMILESTONEACCESSCODE, NullDefault.StringDefault, 0, "none");
+                result += AddCodeNode(nodeInfo, m_CreateMilestoneContextMenu, m_ADDMILESTONEACCESSCODE, NullDefault.StringDefault, m_DEFAULTACCESSCODE, "none");
             }
 
             return result;
@@ -102,7 +102,7 @@ namespace Welririx.Billing
                 nodeInfo.NodeText = objDelinquencyMilestone.Code + "(" + objDelinquencyMilestone.Level + ")";
                 nodeInfo.ParentNodeId = m_SelectedNode.NodeId;
 
-                result += AddCodeNode(nodeInfo, m_OpenMilestoneContextMenu, m_OPENMILESTONEACCESSCODE, NullDefault.StringDefault, 0, "page");
+                result += AddCodeNode(nodeInfo, m_OpenMilestoneContextMenu, m_OPENMILESTONEACCESSCODE, NullDefault.StringDefault, m_DEFAULTACCESSCODE, "page");
             }
 
             return result;

@@ -45,7 +45,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				res += new Result(this, 6, ResultSeverity.Error, LoadLocalString("LoadChildrenForDelinquencyMilestonesUnabletoLoadCollection"));
+				res += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error, LoadLocalString("LoadChildrenForDelinquencyMilestonesUnabletoLoadCollection"));
 			}
 
 			if (res.IsSuccess)
@@ -74,7 +74,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					res += new Result(this, 6, ResultSeverity.Error,LoadLocalString("LoadChildrenForDelinquencyMilestonesUnabletoLoadObjFromDB"));
+					res += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error,LoadLocalString("LoadChildrenForDelinquencyMilestonesUnabletoLoadObjFromDB"));
 				}
 			}
 			return res;
@@ -101,7 +101,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				res += new Result(this, 5, ResultSeverity.Error, LoadLocalString("SetGridFormulaKeyCannotFindGridState", p_GridName));
+				res += new Result(this, ResultCodesApplet.NOGridState, ResultSeverity.Error, LoadLocalString("SetGridFormulaKeyCannotFindGridState", p_GridName));
 			}
 
 			return res;
@@ -234,7 +234,7 @@ namespace Welririx.Billing
 				{
 					if (oDMSLog == null)
 					{
-						res += new Result(this, 2, ResultSeverity.Error , LoadLocalString("LoadMSLogByGridRowUnabletoLoadObj"));
+						res += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error , LoadLocalString("LoadMSLogByGridRowUnabletoLoadObj"));
 					}
 
 					if (oGridState == null)
@@ -244,7 +244,7 @@ namespace Welririx.Billing
 
 					if (sParentID == null)
 					{
-						res += new Result(this, 4, ResultSeverity.Error , LoadLocalString("LoadMSLogByGridRowUnabletoGetparentID"));
+						res += new Result(this, ResultCodesApplet.NOParentId, ResultSeverity.Error , LoadLocalString("LoadMSLogByGridRowUnabletoGetparentID"));
 					}
 				}
 
@@ -308,7 +308,7 @@ namespace Welririx.Billing
 						}
 						else
 						{
-							res += new Result(this, 2, ResultSeverity.Error , LoadLocalString("LoadMSLogByGridRowUnabletoLoadLogType"));
+							res += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error , LoadLocalString("LoadMSLogByGridRowUnabletoLoadLogType"));
 						}
 						res += checkResult;
 					}
@@ -379,7 +379,7 @@ namespace Welririx.Billing
 				//check if object is valid
 				if (oDMSNotice == null)
 				{
-					res += new Result(this, 2, ResultSeverity.Error , LoadLocalString("LoadMSNoticeByGridRowUnabletoLoadObj"));
+					res += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error , LoadLocalString("LoadMSNoticeByGridRowUnabletoLoadObj"));
 				}
 
 				GridState oGridState = GetControlValue(GetDecoratedName("grdMSNotice")) as GridState;
@@ -393,7 +393,7 @@ namespace Welririx.Billing
 				string parentID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 				if (parentID == null)
 				{
-					res += new Result(this, 4, ResultSeverity.Error , LoadLocalString("LoadMSNoticeByGridRowUnabletoGetParentID"));
+					res += new Result(this, ResultCodesApplet.NOParentId, ResultSeverity.Error , LoadLocalString("LoadMSNoticeByGridRowUnabletoGetParentID"));
 				}
 
 				if (res.IsSuccess)
@@ -516,7 +516,7 @@ namespace Welririx.Billing
 					res += oCorrProcessSet.LoadByKey();
 					if(!res.IsSuccess)
 					{
-						res += new Result(this, 2, ResultSeverity.Error , LoadLocalString("LoadMSNoticeByGridRowUnabletoLoadObj"));
+						res += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error , LoadLocalString("LoadMSNoticeByGridRowUnabletoLoadObj"));
 					}
 					else
 					{
@@ -540,20 +540,20 @@ namespace Welririx.Billing
 				//check if object is valid
 				if (oDMSOneoffCharge == null)
 				{
-					res += new Result(this, 2, ResultSeverity.Error , LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadObj"));
+					res += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error , LoadLocalString("LoadServiceRequestByGridRowUnabletoLoadObj"));
 				}
 
 				GridState oGridState = GetControlValue(GetDecoratedName("grdOneoffCharge")) as GridState;
 				if (oGridState == null)
 				{
-					res += new Result(this, 6, ResultSeverity.Error , LoadLocalString("LoadOneoffChargeByGridRowUnabletoGetGridState"));
+					res += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Error , LoadLocalString("LoadOneoffChargeByGridRowUnabletoGetGridState"));
 				}
 
 				//get parent id
 				string parentID = Converter.CastToString(this.GetStateValue("GridParentNodeID"));
 				if (parentID == null)
 				{
-					res += new Result(this, 4, ResultSeverity.Error , LoadLocalString("LoadOneoffChargeByGridRowUnabletoGetParentID"));
+					res += new Result(this, ResultCodesApplet.NOParentId, ResultSeverity.Error , LoadLocalString("LoadOneoffChargeByGridRowUnabletoGetParentID"));
 				}
 
 				if (res.IsSuccess)

@@ -67,13 +67,13 @@ namespace Welririx.Billing
                 else
                 {
                     //Failed to retreive Pagestate values
-                    lobjResult += new Result(this, 2, ResultSeverity.Severe, "Unable to retrieve Datatable from State Values in OnClickAssociateBillType().");
+                    lobjResult += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, "Unable to retrieve Datatable from State Values in OnClickAssociateBillType().");
                 }
             }
             else
             {
                 //Failed to enstantiate object
-                lobjResult += new Result(this, 6, ResultSeverity.Severe, "Unable to create DelinquencySeBillTypeCollection in OnClickAssociateBillType().");
+                lobjResult += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Severe, "Unable to create DelinquencySeBillTypeCollection in OnClickAssociateBillType().");
             }
             return lobjResult;
         }
@@ -117,7 +117,7 @@ namespace Welririx.Billing
                    else
                    {
                        //Failed to retreive Pagestate values
-                       lobjResult += new Result(this, 2, ResultSeverity.Severe, "Unable to retrieve Datatable from State Values in OnBillTypePopupClose().");
+                       lobjResult += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, "Unable to retrieve Datatable from State Values in OnBillTypePopupClose().");
                    }
                }
             }
@@ -170,14 +170,14 @@ namespace Welririx.Billing
                     else
                     {
                         //Failed to retreive Pagestate values
-                        lobjResult += new Result(this, 2, ResultSeverity.Severe, "Unable to retrieve Datatable from State Values in OnBillTypePopupClose().");
+                        lobjResult += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, "Unable to retrieve Datatable from State Values in OnBillTypePopupClose().");
                     } 
                 }                
             }
             else
             {
                 //Failed to retreive Pagestate values
-                lobjResult += new Result(this, 5, ResultSeverity.Severe, "Unable to retrieve Gridstate in OnRemoveAssociateBillType().");
+                lobjResult += new Result(this, ResultCodesApplet.NOGridState, ResultSeverity.Severe, "Unable to retrieve Gridstate in OnRemoveAssociateBillType().");
             }
             return lobjResult;
         }
@@ -207,13 +207,13 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    lobjResult += new Result(this, 6, ResultSeverity.Severe, 
+                    lobjResult += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Severe, 
                         "Failed to load the AccountDelinquencyCollection object with the BillTypeKey=" + p_iBillTypekey + " in  ValidateBillType()");
                 }
 			 }
              else
              {
-                 lobjResult += new Result(this, 6, ResultSeverity.Severe, 
+                 lobjResult += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Severe, 
                      "Failed to instantiate the AccountDelinquencyCollection object in  ValidateBillType()");
              }
 
@@ -280,7 +280,7 @@ namespace Welririx.Billing
                 else
                 {
                     lobjResult += new Result
-                        (this, 6,
+                        (this, ResultCodesApplet.NOComponent,
                         ResultSeverity.Severe, "Fails to load DelinquencyResolution object");
                 }
             }
@@ -341,7 +341,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        lobjResult += new Result(this, 6, ResultSeverity.Severe, LoadLocalString("OnValueModeTextChangeUnabletoLoadObj"));
+                        lobjResult += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Severe, LoadLocalString("OnValueModeTextChangeUnabletoLoadObj"));
                     }
                 }
             }
@@ -483,7 +483,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            lobjResult += new Result(this, 6, ResultSeverity.Severe, LoadLocalString("OnAddDelinquencySetupUnabletoLoadObj"));                            
+                            lobjResult += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.Severe, LoadLocalString("OnAddDelinquencySetupUnabletoLoadObj"));                            
                         }
                     }
                 }                
@@ -491,7 +491,7 @@ namespace Welririx.Billing
             else
             {
                 //Unabletoload component
-                lobjResult += new Result(this, 6, ResultSeverity.ErrorUser, LoadLocalString("OnAddDelinquencySetupUnabletoLoadBusObj"));
+                lobjResult += new Result(this, ResultCodesApplet.NOComponent, ResultSeverity.ErrorUser, LoadLocalString("OnAddDelinquencySetupUnabletoLoadBusObj"));
             }
             return lobjResult;
         }
@@ -565,7 +565,7 @@ namespace Welririx.Billing
             }
             else
             {
-                lobjResult += new Result(this, 3, ResultSeverity.Severe, LoadLocalString("OnCloseWindowUnabletoSwapView"));
+                lobjResult += new Result(this, ResultCodesApplet.NORefresh, ResultSeverity.Severe, LoadLocalString("OnCloseWindowUnabletoSwapView"));
             }
             return lobjResult;
         }
@@ -731,7 +731,7 @@ namespace Welririx.Billing
             }
             else
             {
-                lobjResult += new Result(this, 2, ResultSeverity.Severe, "Action State value NOT FOUND in RefreshTree()");
+                lobjResult += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Severe, "Action State value NOT FOUND in RefreshTree()");
             }
             //and send appropriate xml command to the client
             return lobjResult;

@@ -269,7 +269,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            l_Result += new Result(this, 2L, ResultSeverity.Error, "Failed to retieve datatable from State Values in OnSaveDelinquencySetupRecord().");
+                            l_Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, "Failed to retieve datatable from State Values in OnSaveDelinquencySetupRecord().");
                         }
 
                     }
@@ -278,7 +278,7 @@ namespace Welririx.Billing
                         string l_strMessage = NullDefault.StringDefault;
                         l_Result += LoadLocalString(ref l_strMessage, "DUPLICATESetupName");
 
-                        l_Result += new Result(this, 13L, ResultSeverity.Error, l_strMessage);
+                        l_Result += new Result(this, Common.Errors.DuplicateSetupName, ResultSeverity.Error, l_strMessage);
                     }
                 }
             }
@@ -319,7 +319,7 @@ namespace Welririx.Billing
                     string l_strMessage = NullDefault.StringDefault;
                     l_Result += LoadLocalString(ref l_strMessage, "DUPLICATEGroupCode");
 
-                    l_Result = new Result(this, 9L, ResultSeverity.Error, l_strMessage);
+                    l_Result = new Result(this, Common.Errors.DuplicateGroupCode, ResultSeverity.Error, l_strMessage);
                 }
             }
             else
@@ -358,7 +358,7 @@ namespace Welririx.Billing
                 {
                     string l_strMessage = NullDefault.StringDefault;
                     l_Result += LoadLocalString(ref l_strMessage, "DUPLICATESchemeCode");
-                    l_Result = new Result(this, 10L, ResultSeverity.Error, l_strMessage);
+                    l_Result = new Result(this, Common.Errors.DuplicateSchemeCode, ResultSeverity.Error, l_strMessage);
                 }
             }
             else
@@ -402,7 +402,7 @@ namespace Welririx.Billing
             {
                 string l_strMessage = NullDefault.StringDefault;
                 l_Result += LoadLocalString(ref l_strMessage, "DUPLICATEMilestoneCode");
-                l_Result = new Result(this, 11L, ResultSeverity.Error, l_strMessage);
+                l_Result = new Result(this, Common.Errors.DuplicateMilestoneCode, ResultSeverity.Error, l_strMessage);
             }
 
             return l_Result;
@@ -529,7 +529,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    l_Result += new Result(this, 2L, ResultSeverity.Error, LoadLocalString("LoadChildrenForRootNodeUnabletoLoadCollectionFromDB"));
+                    l_Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, LoadLocalString("LoadChildrenForRootNodeUnabletoLoadCollectionFromDB"));
                 }
             }
             else

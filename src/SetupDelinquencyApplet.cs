@@ -541,7 +541,7 @@ namespace Welririx.Billing
             }
             catch (Exception l_Exception)
             {
-                l_Res += new Result(this, 14, (ResultSeverity)Severity.Error,
+                l_Res += new Result(this, ResultCodesApplet.UnHandledException, (ResultSeverity)Severity.Error,
                                 "Unhandled exception occurred in OnConditionFormulaPopup method", l_Exception);
             }
             return l_Res;
@@ -576,18 +576,18 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            l_Res += new Result(this, 2, (ResultSeverity)Severity.Error, LoadLocalString("OnFormulaPopupClosedUnabletoGetFormulaKey"));
+                            l_Res += new Result(this, ResultCodesApplet.FAILOperation, (ResultSeverity)Severity.Error, LoadLocalString("OnFormulaPopupClosedUnabletoGetFormulaKey"));
                         }
                     }
                     else
                     {
-                        l_Res += new Result(this, 2, (ResultSeverity)Severity.Error, LoadLocalString("OnFormulaPopupClosedUnabletoGetRecords"));
+                        l_Res += new Result(this, ResultCodesApplet.FAILOperation, (ResultSeverity)Severity.Error, LoadLocalString("OnFormulaPopupClosedUnabletoGetRecords"));
                     }
                 }
             }
             else
             {
-                l_Res += new Result(this, 2, (ResultSeverity)Severity.Error, LoadLocalString("OnFormulaPopupClosedUnabletoGetRecords"));
+                l_Res += new Result(this, ResultCodesApplet.FAILOperation, (ResultSeverity)Severity.Error, LoadLocalString("OnFormulaPopupClosedUnabletoGetRecords"));
             }
             return l_Res;
         }
