@@ -177,9 +177,9 @@ namespace Welririx.Billing
 			IDelinquencyMilestone l_Milestone = (IDelinquencyMilestone)this.CompList.GetByID(m_DELINQUENCYMILESTONE);
 			if (l_Milestone != null)
 			{
-				string l_sCreditPoint = Converter.CastToString(l_Milestone.CreditRatingPointsSpecifier);
+				string l_sCreditPointSpecifier = Converter.CastToString(l_Milestone.CreditRatingPointsSpecifier);
 				string l_sControlContainerId = this.GetControlContainerId("uccCreditPoint");
-				if(l_sCreditPoint.Equals("Formula"))
+				if(l_sCreditPointSpecifier.Equals("Formula"))
 				{
 					l_Milestone.CreditRatingPoints= NullDefault.IntDefault;
 					l_Result += this.SwapView(l_sControlContainerId, this.PagePath + "\\SetupDelinquencyMS_CreditPointFormula.ascx");
@@ -627,11 +627,11 @@ namespace Welririx.Billing
 		}
 
 		private Result AddCodeNode(SetupDelinquencyApplet.DELINQUENCY_NODE p_NodeInfo, 
-															  string p_MenuFirstOption ,int p_iFirstAccessId , string p_MenuSecondOption, int p_iSecondAccessId, string iconUrl)
+															  string p_MenuFirstOption ,int p_iFirstAccessId , string p_MenuSecondOption, int p_iSecondAccessId, string p_IconUrl)
 		{
 			Result l_Result = Result.Success;
 			TreeNodeWeb l_TreeNode = new TreeNodeWeb(p_NodeInfo.NodeId, p_NodeInfo.NodeText);
-			l_TreeNode.IconUrl = iconUrl;
+			l_TreeNode.IconUrl = p_IconUrl;
 			//if there is children, mark that child has children so that the POC icon can be displayed.
 			if( this.CheckforChildren( p_NodeInfo.NodeId ).IsSuccess == true )
 			{

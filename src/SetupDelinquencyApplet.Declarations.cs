@@ -495,14 +495,14 @@ namespace Welririx.Billing
             objDataCol.Unique = true;
             objDataColArray[0] = objDataCol;
 
-            DataColumn objDataCol1 = new DataColumn("gcStatus", typeof(string));
-            objDataCol1.DefaultValue = DelinquencySetupBillTypeMode.NONE;
+            DataColumn objStatusCol = new DataColumn("gcStatus", typeof(string));
+            objStatusCol.DefaultValue = DelinquencySetupBillTypeMode.NONE;
 
             p_dtDelinquencySetupBillType.Columns.Add(new DataColumn("gcBillTypeKey", typeof(int)));
             p_dtDelinquencySetupBillType.Columns.Add(new DataColumn("gcBillType", typeof(string)));
             p_dtDelinquencySetupBillType.Columns.Add(new DataColumn("gcDescription", typeof(string)));
             p_dtDelinquencySetupBillType.Columns.Add(new DataColumn("gcBillingFamily", typeof(string)));
-            p_dtDelinquencySetupBillType.Columns.Add(objDataCol1);
+            p_dtDelinquencySetupBillType.Columns.Add(objStatusCol);
             p_dtDelinquencySetupBillType.Columns.Add(objDataCol);
             p_dtDelinquencySetupBillType.PrimaryKey = objDataColArray;
             p_dtDelinquencySetupBillType.AcceptChanges();
@@ -523,39 +523,39 @@ namespace Welririx.Billing
 
             if (p_objDelinquencySetup.DelinquencySetupName.Equals(LoadLocalString("OtherNodeText")))
             {
-                IDelinquencySetupBillTypeCollection objDelinquencySetupBillType = NewComponent("Welririx.Billing.DelinquencySetupBillTypeCollection") as IDelinquencySetupBillTypeCollection;
-                if (objDelinquencySetupBillType != null)
+                IDelinquencySetupBillTypeCollection objDelinquencySetupBillTypes = NewComponent("Welririx.Billing.DelinquencySetupBillTypeCollection") as IDelinquencySetupBillTypeCollection;
+                if (objDelinquencySetupBillTypes != null)
                 {
-                    Result += objDelinquencySetupBillType.Load();
+                    Result += objDelinquencySetupBillTypes.Load();
                     if (Result.IsSuccess)
                     {
                         DBOperativeCollection dbOpColl = new DBOperativeCollection();
-                        DBOperativeCollection dbOpColl1 = new DBOperativeCollection();
-                        if (objDelinquencySetupBillType.Count > 0)
+                        DBOperativeCollection dbOpExpireDateColl = new DBOperativeCollection();
+                        if (objDelinquencySetupBillTypes.Count > 0)
                         {
                             ArrayList arrBTKeys = new ArrayList();
-                            foreach (IDelinquencySetupBillType iter in objDelinquencySetupBillType)
+                            foreach (IDelinquencySetupBillType iter in objDelinquencySetupBillTypes)
                                 arrBTKeys.Add(iter.BillType.BillTypeKey);
 
                             if (arrBTKeys.Count > 0)
                                 dbOpColl.Add(new IDOperativeByCommonID(m_FamilyNAME, "BillType.BillTypeKey", ComparisonOperator.NotIn, arrBTKeys));
                         }
-                        dbOpColl1.Add(new IDOperativeByCommonID(m_FamilyNAME, "BillType.ExpireDate", ComparisonOperator.GreaterThan, DateTime.Today));
-                        dbOpColl1.Add(new IDOperativeByCommonID(m_FamilyNAME, "BillType.ExpireDate", ComparisonOperator.IsNull, "null"));
-                        dbOpColl.Add(new IDOpNestCollection(dbOpColl1, Concatinator.AND,Concatinator.NULL));
+                        dbOpExpireDateColl.Add(new IDOperativeByCommonID(m_FamilyNAME, "BillType.ExpireDate", ComparisonOperator.GreaterThan, DateTime.Today));
+                        dbOpExpireDateColl.Add(new IDOperativeByCommonID(m_FamilyNAME, "BillType.ExpireDate", ComparisonOperator.IsNull, "null"));
+                        dbOpColl.Add(new IDOpNestCollection(dbOpExpireDateColl, Concatinator.AND,Concatinator.NULL));
                         dbOpColl.Add(new IDOperativeByCommonID(m_FamilyNAME, "BillType.EffectiveDate", ComparisonOperator.LessThanEqualNull, "null"));
                         dbOpColl.Add(new IDOperativeByCommonID(m_FamilyNAME, "BillType.IsDelinquencyExempt", ComparisonOperator.Equal, 'N'));
 
-                        IBillTypeCollection objBillType = NewComponent("Welririx.Billing.BillTypeCollection", CurrentUser) as IBillTypeCollection;
-                        if (objBillType != null)
+                        IBillTypeCollection objBillTypes = NewComponent("Welririx.Billing.BillTypeCollection", CurrentUser) as IBillTypeCollection;
+                        if (objBillTypes != null)
                         {
                             if (dbOpColl.Count > 0)
-                                Result += objBillType.Load(dbOpColl);
+                                Result += objBillTypes.Load(dbOpColl);
                             else
-                                Result += objBillType.Load();
+                                Result += objBillTypes.Load();
 
                             if (Result.IsSuccess)
-                                foreach (IBillType iBillType in objBillType)
+                                foreach (IBillType iBillType in objBillTypes)
                                     Result += FillDelinquencySetupBillTypeDataTable(p_dtDelinquencySetupBillTypes, iBillType);
                         }
                         else

@@ -517,7 +517,7 @@ namespace Welririx.Billing
 
                 if (lobjResult.IsSuccess)
                 {
-                    if (lsContextMenuText.Equals(m_OpenSetupContextMenu) || lsContextMenuText.Equals(m_OpenDelinquencyContextMenu))
+                    if (lsContextMenuText.Equals(m_OpenSetupContextMenu) || lsContextMenuText.Equals(m_CreateSetupContextMenu))
                     {
                         //Handle Open event on Setup node
                         lobjResult += OnAddDelinquencySetup();

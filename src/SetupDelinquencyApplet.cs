@@ -147,7 +147,7 @@ namespace Welririx.Billing
         private const int m_DEFAULTACCESSCODE = 0;
 
         private const string m_SetupName = "ebSetupName";
-        private const string m_OpenDelinquencyContextMenu = "Create Delinquency Setup";
+        private const string m_CreateSetupContextMenu = "Create Delinquency Setup";
 
         //Global constants
         private const string m_ebRESOLUTIONCODE = "ebResolutionCode";
@@ -391,10 +391,10 @@ namespace Welririx.Billing
             {
                 //Update status of the enable for grids with associated system status
                 //Get Node Information via state management
-                string l_VmodelStateKey = Converter.CastToString(this.GetStateValue("SelectedNodeName"));
+                string l_SelectedNodeName = Converter.CastToString(this.GetStateValue("SelectedNodeName"));
 
                 //Parse this selected node and store it onto the member variable selected node
-                l_Res += ParseNode(l_VmodelStateKey, ref m_SelectedNode);
+                l_Res += ParseNode(l_SelectedNodeName, ref m_SelectedNode);
                 if (l_Res.IsSuccess)
                 {
                     switch (m_SelectedNode.NodeType)
@@ -475,8 +475,7 @@ namespace Welririx.Billing
                 if (this.VContext != null)
                 {
                     //retrieve the objects from VContext to find the current source grid 
-                    ICollection collV = this.VContext.ControlValues.Keys;
-                    IEnumerator v = collV.GetEnumerator();
+                    IEnumerator v = this.VContext.ControlValues.Keys.GetEnumerator();
                     string l_CurrentKey = Welririx.Core.Business.NullDefault.StringDefault;
                     while (v.MoveNext())
                     {
